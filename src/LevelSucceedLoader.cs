@@ -1,0 +1,148 @@
+using UnityEngine;
+using System.Collections;
+using System;
+using System.Collections.Generic;
+using Boomlagoon.JSON;
+using UnityEngine.UI;
+using DG.Tweening;
+
+/// <summary>
+/// Shows the level-complete popup, sets the stars for the score and keeps the best score and stars
+/// per level.
+/// </summary>
+public class LevelSucceedLoader : MonoBehaviour 
+{
+		public GameObject levelPopup1;
+		public Text popup1LevelNoText;
+		public GameObject[] starsEnable;
+		public GameObject[] starsDisable;
+		public GameObject popupAcheivedScore;
+		
+		FileManager fileManager;
+		
+		void Start()
+		{
+				fileManager=GameObject.Find("FileManager").GetComponent<FileManager>();
+		}
+		
+		void OnEnable()
+		{
+				GameControll.OnLevelSucceedPopupEvent +=HandleOnLevelPopupSelectionEvent;	
+		}
+		
+		void OnDisable()
+		{
+				GameControll.OnLevelSucceedPopupEvent -=HandleOnLevelPopupSelectionEvent;
+		}
+		
+
+		void HandleOnLevelPopupSelectionEvent ()
+		{    
+				StartCoroutine(ShowLevelSucceedPopup());
+		    	
+		}
+		
+		IEnumerator ShowLevelSucceedPopup()
+		{
+        yield return new WaitForSeconds(1f);
+				levelPopup1.SetActive(true);
+				levelPopup1.GetComponentInChildren<Animator>().SetTrigger("Show");
+				
+				popup1LevelNoText.text = LocalizationManager.instance.GetWord(PlayerPrefs.GetString("SLanguageL"),"Map.LevelNoText")+ LevelData.Instance.levelName.Split()[1];
+				popupAcheivedScore.GetComponentInChildren<Text>().text = string.Empty+GameControll.instance.currentScore;
+				
+				LevelCompletionData data=new LevelCompletionData();
+				
+				// The level number comes from the second word of levelName and must parse as an
+				// Int16.
+				data.LevelNum = Convert.ToInt16(LevelData.Instance.levelName.Split()[1]);
+				data.Score =GameControll.instance.currentScore;
+				
+				if(UserProfileData.Instance.maxLevelPlayed<Convert.ToInt16(LevelData.Instance.levelName.Split()[1]))
+				{
+						UserProfileData.Instance.maxLevelPlayed=Convert.ToInt16(LevelData.Instance.levelName.Split()[1]);
+				}
+							
+				// The first launch always gives three stars and clears the flag, whatever the
+				// score.
+				if(UserProfileData.Instance.isFirstLaunch||GameControll.instance.currentScore >= LevelData.Instance.objectives.threeStarScorePoints)
+				{
+						UserProfileData.Instance.isFirstLaunch = false;
+						starsEnable[0].SetActive(true);
+						starsEnable[1].SetActive(true);
+						starsEnable[2].SetActive(true);
+						starsDisable[0].SetActive(false);
+						starsDisable[1].SetActive(false);
+						starsDisable[2].SetActive(false);
+						data.StarsEarned=3;
+				}
+				else if(GameControll.instance.currentScore >= LevelData.Instance.objectives.twoStarScorePoints)
+				{
+						starsEnable[0].SetActive(true);
+						starsEnable[1].SetActive(true);
+						starsEnable[2].SetActive(false);
+						starsDisable[0].SetActive(false);
+						starsDisable[1].SetActive(false);
+						starsDisable[2].SetActive(true);
+						data.StarsEarned=2;
+				}
+				else if(GameControll.instance.currentScore >= LevelData.Instance.objectives.oneStarScorePoints)
+				{
+						starsEnable[0].SetActive(true);
+						starsEnable[1].SetActive(false);
+						starsEnable[2].SetActive(false);
+						starsDisable[0].SetActive(false);
+						starsDisable[1].SetActive(true);
+						starsDisable[2].SetActive(true);
+						data.StarsEarned=1;
+				}
+				else
+				{
+						data.StarsEarned=0;
+				}
+				
+				
+				Debug.LogError("Data : ("+data.LevelNum+", "+data.Score+", "+data.StarsEarned+")");
+				
+				
+				// A level already recorded only raises its best score and star count and is never
+				// lowered; the save runs either way.
+				foreach (LevelCompletionData levelCompletedData in UserProfileData.Instance.userLevelData) {
+					
+						if (levelCompletedData.LevelNum == Convert.ToInt16 (LevelData.Instance.levelName.Split ()[1])) {
+					
+								if(levelCompletedData.Score<data.Score)
+								{
+										levelCompletedData.Score=data.Score;
+								}
+								
+								Debug.LogError("UserProfile Stars : "+levelCompletedData.StarsEarned);
+								Debug.LogError("Stars earned  : "+ data.StarsEarned);
+								
+								if(levelCompletedData.StarsEarned<data.StarsEarned)
+								{
+										levelCompletedData.StarsEarned=data.StarsEarned;
+								}
+								
+								// This log indexes the list by level number minus one, which
+								// assumes entries are stored in level order.
+								Debug.LogError("Level already played before : ("+UserProfileData.Instance.userLevelData[(data.LevelNum -1)].LevelNum+", "+UserProfileData.Instance.userLevelData[(data.LevelNum-1)].Score+", "+UserProfileData.Instance.userLevelData[(data.LevelNum-1)].StarsEarned+")");
+										
+								fileManager.saveUserProfileDataToSDCard();
+							
+								yield break;			
+						}
+				}
+				
+				
+				Debug.LogError("Num of UserProfile data 11111 : "+UserProfileData.Instance.userLevelData.Capacity);
+				// A first completion is appended and saved.
+				UserProfileData.Instance.userLevelData.Add(data);
+				fileManager.saveUserProfileDataToSDCard();
+				
+				Debug.LogError("Level not played before : ("+UserProfileData.Instance.userLevelData[(data.LevelNum-1)].LevelNum+", "+UserProfileData.Instance.userLevelData[(data.LevelNum-1)].Score+", "+UserProfileData.Instance.userLevelData[(data.LevelNum-1)].StarsEarned+")");
+				
+				Debug.LogError("Num of UserProfile data 222222 : "+UserProfileData.Instance.userLevelData.Capacity);
+				
+		}
+}
