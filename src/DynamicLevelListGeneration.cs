@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using GoogleAnalyticsV3;
 
 /// <summary>
 /// Fills the level picker with one item per level of a city. Levels come from staging lists on

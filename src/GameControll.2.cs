@@ -804,7 +804,7 @@ public partial class GameControll : MonoBehaviour
         // Level 1 skips all timing, hint and game-over logic.
         if (levelNo != 1)
         {
-            if (CURRENTMODE == GameModes.RUNNING)
+            if (CURRENTMODE == GameModes.PLAYMODE)
             {
                 
                 if (MoveOrTime.Equals("Time"))

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using Holoville.HOTween;
-using Holoville.HOTween.Core;
 
 public partial class GameControll : MonoBehaviour
 {

@@ -261,13 +261,13 @@ public partial class GameControll : MonoBehaviour
                     {
                         hammerActive = false;
                         if (OnPowerUpSelectedEvent != null)
-                            OnPowerUpSelectedEvent(PowerUpType.HAMMER, false);
+                            OnPowerUpSelectedEvent((int)Constants.PowerUpType.HAMMER, false);
                     }
                     if (bombActive)
                     {
                         bombActive = false;
                         if (OnPowerUpSelectedEvent != null)
-                            OnPowerUpSelectedEvent(PowerUpType.BOMB, false);
+                            OnPowerUpSelectedEvent((int)Constants.PowerUpType.BOMB, false);
                     }
                     break;
             }

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
-using DG.Tweening;
-using Boomlagoon.JSON;
 
 /// <summary>
 /// Shows the out-of-moves (1) or out-of-time (2) popup and awards extra moves or time after a

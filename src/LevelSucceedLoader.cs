@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Boomlagoon.JSON;
 using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
 /// Shows the level-complete popup, sets the stars for the score and keeps the best score and stars

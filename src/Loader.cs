@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using DG.Tweening;
-using Boomlagoon.JSON;
 using UnityEngine.UI;
 
 /// <summary>

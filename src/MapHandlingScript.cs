@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Boomlagoon.JSON;
 
 /// <summary>
 /// Swipeable level map: each screen holds six levels, and the scrollbar value preScNo/(screens-1)

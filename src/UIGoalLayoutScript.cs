@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using Pathfinding.Serialization.JsonFx;
 
 /// <summary>
 /// Picks one of three layouts from the screen's aspect ratio and applies it once in Awake. It then

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using APIs;
 using System;
-using Types;
-using Facebook.MiniJSON;
 using Pathfinding.Serialization.JsonFx;
 
 public class UserProfileManager : MonoBehaviour {

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// One level of the level data file. Instance is the level being shown or played.
+/// </summary>
+[System.Serializable]
+public class LevelData
+{
+	public static LevelData Instance { get; set; }
+
+	// Two words, the second the level number, e.g. "Level 12".
+	public string levelName;
+	public int levelNo;
+	// One of the Cities names: PittsburghPA, BenvenutiARoma, LouisvilleKentucky, London, NewYork.
+	public string city;
+
+	public Objectives objectives;
+
+	// Row "0" to "6", seven cell codes each.
+	public Dictionary<string, List<int>> boardFormation = new Dictionary<string, List<int>>();
+	public Dictionary<string, Dictionary<string, int>> cellBorderBlockerDict = new Dictionary<string, Dictionary<string, int>>();
+	// Element id to how often it is generated.
+	public Dictionary<string, int> boardElementsFrequency = new Dictionary<string, int>();
+}
