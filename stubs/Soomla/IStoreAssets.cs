@@ -1,0 +1,9 @@
+// Stand-in for the Soomla store plug-in's IStoreAssets (not available here): only what the game's IAPAssets supplies.
+namespace Soomla.Store
+{
+	public interface IStoreAssets
+	{
+		int GetVersion();
+		VirtualGood[] GetGoods();
+	}
+}
