@@ -3,10 +3,8 @@ using UnityEngine.UI;
 using System.Collections;
 using System;
 using Holoville.HOTween;
-using Holoville.HOTween.Core;
 using Object = UnityEngine.Object;
 using System.Collections.Generic;
-using GoogleAnalyticsV3;
 
 /// <summary>
 /// Grid coordinate of a tile. The constructor's first argument becomes x and the second y.
@@ -35,6 +33,9 @@ public class ConnectorItem : MonoBehaviour
     /// the game.
     /// </summary>
     public static event Action OnMovesBombTriggeredEvent;
+
+    public enum SpecialTilesType { NONE, STRIPEDHORIZONTAL, STRIPEDVERTICAL, CHOCOLATE, FIVE_1, SPECIALCROSS }
+    public enum ExplodeLevel { LEVELZERO, LEVELONE, LEVELTWO }
 
     #region Connector Item Variables
     // Connector Item logical Attributes
