@@ -16,7 +16,7 @@ public class LevelData
 
 	public Objectives objectives;
 
-	// Row "0" to "6", seven cell codes each.
+	// Cell "0" to "48" (y*7+x), each a list of codes: [99] empty, [99, c] item c, [54|55, c] jelly, a trailing 40 a lock.
 	public Dictionary<string, List<int>> boardFormation = new Dictionary<string, List<int>>();
 	public Dictionary<string, Dictionary<string, int>> cellBorderBlockerDict = new Dictionary<string, Dictionary<string, int>>();
 	// Element id to how often it is generated.

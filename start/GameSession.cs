@@ -246,8 +246,22 @@ public sealed class GameSession : IDisposable
 		Component target = null;
 		for (Transform t = go.transform; t != null && target == null; t = t.parent)
 			target = ComponentOf(t.gameObject, type);
+		// A button's listener may sit on another object, such as the camera's UIManager.
+		foreach (GameObject root in EngineHost.SceneRoots)
+			if (target == null && root.activeInHierarchy)
+				target = ComponentOf(root, type) ?? (Component)typeof(GameObject).GetMethod("GetComponentInChildren", Type.EmptyTypes).MakeGenericMethod(type).Invoke(root, null);
 		if (target == null)
-			throw new ArgumentException("no " + type.Name + " on " + path + " or its parents");
+			throw new ArgumentException("no " + type.Name + " on " + path + ", its parents or the scene");
+		// The pressed control: a click on one that isn't interactable does nothing, and a toggle flips first.
+		Selectable control = go.GetComponent<Selectable>();
+		if (control != null && !control.interactable)
+		{
+			Print("(" + path + " is not interactable)");
+			return;
+		}
+		Toggle toggle = control as Toggle;
+		if (toggle != null)
+			toggle.isOn = !toggle.isOn;
 
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == name && Fits(m, arg));
 		if (method == null)
@@ -433,7 +447,7 @@ public sealed class GameSession : IDisposable
 		for (; logSeen < log.Count; logSeen++)
 		{
 			string line = log[logSeen];
-			if (Options.LogAll || line.Contains("Exception:") || line.StartsWith("Flurry:"))
+			if (Options.LogAll || line.Contains("Exception:") || line.StartsWith("Flurry:") || line.Contains("(stand-in)"))
 				Print(line);
 		}
 		List<string> urls = EngineHost.OpenedUrls;

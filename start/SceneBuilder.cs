@@ -146,7 +146,8 @@ public sealed class SceneBuilder
 		// Settings: the toggle opens the panel; its elements come in one by one.
 		GameObject settingsButton = Ui("SettingsButton", canvas);
 		settingsButton.AddComponent<Image>();
-		settingsButton.AddComponent<Toggle>();
+		// The panel starts closed.
+		settingsButton.AddComponent<Toggle>().isOn = false;
 		GameObject settings = Ui("SettingsPanel", canvas, false);
 		settings.AddComponent<Image>();
 		settings.AddComponent<Button>();
@@ -332,7 +333,7 @@ public sealed class SceneBuilder
 			settings.AddComponent<Button>();
 			GameObject toggle = Ui("Settings_Button", settings);
 			toggle.AddComponent<Image>();
-			toggle.AddComponent<Toggle>();
+			toggle.AddComponent<Toggle>().isOn = false;
 			AnimatedButton(settings, "Volume", false);
 			AnimatedButton(settings, "Music", false);
 			AnimatedButton(settings, "Exit", false);
