@@ -3,7 +3,7 @@ using System.IO;
 
 /// <summary>
 /// The start: reads one command a line from standard input, or from the file given as argument,
-/// and prints what each did. Options: --data DIR, --screen WxH, --device ID, --seed N,
+/// and prints what each did. Options: --data DIR, --server-data DIR, --screen WxH, --device ID, --seed N,
 /// --server off, --net off, --scene NAME, --log all. Lines starting with # are skipped.
 /// </summary>
 public static class Program

@@ -22,13 +22,10 @@ public sealed class StartOptions
 	/// <summary>Print every new log line after a command (otherwise only exceptions, Flurry, URLs and toasts).</summary>
 	public bool LogAll;
 
-	/// <summary>The server stand-in's profile folder: beside the data folder.</summary>
-	public string ProfilesFolder
-	{
-		get { return DataPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + "-server-profiles"; }
-	}
+	/// <summary>The server stand-in's own folder for the profiles it keeps, shared by every device.</summary>
+	public string ProfilesFolder = Path.Combine(Path.GetTempPath(), "game-server-profiles");
 
-	/// <summary>Reads "--data DIR --screen WxH --device ID --seed N --server off --net off --scene NAME --log all".</summary>
+	/// <summary>Reads "--data DIR --server-data DIR --screen WxH --device ID --seed N --server off --net off --scene NAME --log all".</summary>
 	public static StartOptions Parse(string[] args, out string scriptFile)
 	{
 		StartOptions o = new StartOptions();
@@ -40,6 +37,7 @@ public sealed class StartOptions
 			switch (a)
 			{
 				case "--data": o.DataPath = Path.GetFullPath(v).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar; i++; break;
+				case "--server-data": o.ProfilesFolder = Path.GetFullPath(v); i++; break;
 				case "--screen":
 					string[] wh = v.Split('x');
 					o.ScreenWidth = int.Parse(wh[0]);

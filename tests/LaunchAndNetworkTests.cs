@@ -74,7 +74,6 @@ public class LaunchAndNetworkTests
 		using (Device first = new Device())
 		using (Device second = new Device())
 		{
-			string profiles = first.DataPath.TrimEnd(Path.DirectorySeparatorChar) + "-server-profiles";
 			using (TestGame game = new TestGame(first))
 			{
 				game.ToMap();
@@ -82,11 +81,9 @@ public class LaunchAndNetworkTests
 				string saved = game.Do("call " + TestGame.MapCanvas + " UIManager.OpenAnotherPopup " + Save, "wait 1",
 					"type " + Save + "/Panel/EmailInput/Text player@example.com",
 					"call " + TestGame.MapCanvas + " UIManager.SendUserScores " + Save + "/Panel/EmailInput/Text", "wait 2");
-				Assert.True(File.Exists(Path.Combine(profiles, "player@example.com.json")), saved);
-				Directory.CreateDirectory(second.DataPath.TrimEnd(Path.DirectorySeparatorChar) + "-server-profiles");
-				File.Copy(Path.Combine(profiles, "player@example.com.json"), Path.Combine(second.DataPath.TrimEnd(Path.DirectorySeparatorChar) + "-server-profiles", "player@example.com.json"));
+				Assert.True(File.Exists(Path.Combine(first.ServerPath, "player@example.com.json")), saved);
 			}
-			using (TestGame game = new TestGame(second))
+			using (TestGame game = new TestGame(second, server: first))
 			{
 				game.ToMap();
 				string downloaded = game.Do("call " + TestGame.MapCanvas + " UIManager.OpenAnotherPopup " + Download, "wait 1",

@@ -11,6 +11,12 @@ sealed class Device : IDisposable
 {
 	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
 
+	/// <summary>The server stand-in's profile folder, when this device's run starts the server.</summary>
+	public string ServerPath
+	{
+		get { return DataPath.TrimEnd(Path.DirectorySeparatorChar) + "-server-profiles"; }
+	}
+
 	public string File(string name)
 	{
 		return Path.Combine(DataPath, name);
@@ -19,7 +25,7 @@ sealed class Device : IDisposable
 	public void Dispose()
 	{
 		string folder = DataPath.TrimEnd(Path.DirectorySeparatorChar);
-		foreach (string dir in new[] { folder, folder + "-server-profiles" })
+		foreach (string dir in new[] { folder, ServerPath })
 			if (Directory.Exists(dir))
 				Directory.Delete(dir, true);
 	}
@@ -31,9 +37,10 @@ sealed class TestGame : IDisposable
 	public const string MapCanvas = "LevelMap/Canvas";
 	public readonly GameSession Session;
 
-	public TestGame(Device device, bool serverUp = true, bool networkUp = true, string scene = "Main", int seed = 1)
+	/// <summary>The server keeps its profiles in the device's folder, or in another device's when given.</summary>
+	public TestGame(Device device, bool serverUp = true, bool networkUp = true, string scene = "Main", int seed = 1, Device server = null)
 	{
-		Session = GameSession.Start(new StartOptions { DataPath = device.DataPath, ServerUp = serverUp, NetworkUp = networkUp, Scene = scene, RandomSeed = seed });
+		Session = GameSession.Start(new StartOptions { DataPath = device.DataPath, ProfilesFolder = (server ?? device).ServerPath, ServerUp = serverUp, NetworkUp = networkUp, Scene = scene, RandomSeed = seed });
 	}
 
 	/// <summary>Runs the commands in order and returns all they printed.</summary>
