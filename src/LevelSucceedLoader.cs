@@ -96,6 +96,11 @@ public class LevelSucceedLoader : MonoBehaviour
 				}
 				else
 				{
+						for(int i=0;i<3;i++)
+						{
+								starsEnable[i].SetActive(false);
+								starsDisable[i].SetActive(true);
+						}
 						data.StarsEarned=0;
 				}
 				
