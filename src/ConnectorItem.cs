@@ -295,12 +295,13 @@ public class ConnectorItem : MonoBehaviour
 
 
 	/// <summary>
-	/// Adds 20 on every call, even when the cell was already Empty. Clears all special and explode
-	/// state. Only the top row (y 0) spawns a replacement here; other rows stay Empty.
+	/// Adds 20 unless noAddScore is set, even when the cell was already Empty. Clears all special
+	/// and explode state. Only the top row (y 0) spawns a replacement here; other rows stay Empty.
 	/// </summary>
 	public void CreateNewitem()
 	{
-		GameControll.instance.updateGameScore (20L);
+		if (!noAddScore)
+			GameControll.instance.updateGameScore (20L);
 		cell.cellType = CellData.TileTypes.Empty;
         spriteRenderer.sprite = null;
 		isSpecial = false;

@@ -246,7 +246,7 @@ public partial class GameControll : MonoBehaviour
                             break;
                     }
 
-
+                    touched = false;
                     break;
             }
         }

@@ -92,6 +92,26 @@ public class BoardRulesTests
 			Assert.True(Board.Tile(at.x, at.y).cell.hasBlock && !Board.Tile(3, 6).cell.hasBlock);
 			Vector3 grid = Board.Gc.getPoistion(at.x, at.y), now = minion.transform.localPosition;
 			Assert.Equal((grid.x, grid.y), (now.x, now.y));
+			// The cell the minion leaves is refilled without scoring: only the cleared tiles count.
+			long score = Board.Gc.currentScore;
+			Board.Cleared();
+			Board.PlayHint(game);
+			Assert.NotEqual(at, minion.blockPoint);
+			Assert.Equal(score + 20 * Board.Cleared().Split(' ').Length, Board.Gc.currentScore);
+		}
+	}
+
+	[Fact]
+	public void ArmedPowerUp_IsDisarmedByATapOffTheBoard_AlsoAfterASwipe()
+	{
+		using (Device device = new Device())
+		using (TestGame game = Board.Start(device, 4))
+		{
+			Board.PlayHint(game);
+			game.Do("call " + Board.Bar + "Sachin_/Sachin Loader.FnSetHammerActive", "wait 0.1");
+			Assert.True(Board.Gc.hammerActive);
+			game.Do("tap 540 20", "wait 0.1");
+			Assert.False(Board.Gc.hammerActive);
 		}
 	}
 

@@ -315,11 +315,7 @@ public class GameplayTests
 			game.Do("call " + Board.Bar + "Rajini_/Rajini Loader.FnSetRandomSixActive");
 			Board.Settle(game);
 			Assert.True(ui.sachinArrow.activeSelf);
-			board = Board.Rows();
-			game.Do("call " + Board.Bar + "Sachin_/Sachin Loader.FnSetHammerActive", "tapcell 0 0");
-			Board.Settle(game);
-			Assert.Equal(board, Board.Rows());
-			game.Do("tapcell 3 2");
+			game.Do("call " + Board.Bar + "Sachin_/Sachin Loader.FnSetHammerActive", "tapcell 3 2");
 			Board.Settle(game);
 			Assert.True(ui.salmanArrow.activeSelf);
 			game.Do("call " + Board.Bar + "Salman_/Salman Loader.FnSetBomberActive", "tapcell 3 2");
