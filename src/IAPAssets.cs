@@ -6,11 +6,6 @@ using Soomla.Store;
 /// </summary>
 public class IAPAssets : IStoreAssets
 {
-	public int GetVersion()
-	{
-		return 1;
-	}
-
 	public VirtualGood[] GetGoods()
 	{
 		return new VirtualGood[] { NO_ADS, EXTRA_MOVES, EXTRA_TIME, RAJNI_POWERUP, SACHIN_POWERUP, SALMAN_POWERUP };

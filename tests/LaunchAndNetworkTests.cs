@@ -78,18 +78,23 @@ public class LaunchAndNetworkTests
 			{
 				game.ToMap();
 				UserProfileData.Instance.sachinPowerUpCount = 7;
-				string saved = game.Do("call " + TestGame.MapCanvas + " UIManager.OpenAnotherPopup " + Save, "wait 1",
-					"type " + Save + "/Panel/EmailInput/Text player@example.com",
+				game.Do("call " + TestGame.MapCanvas + " UIManager.OpenAnotherPopup " + Save, "wait 1",
+					"type " + Save + "/Panel/EmailInput/Text player+k@example.com",
 					"call " + TestGame.MapCanvas + " UIManager.SendUserScores " + Save + "/Panel/EmailInput/Text", "wait 2");
-				Assert.True(File.Exists(Path.Combine(first.ServerPath, "player@example.com.json")), saved);
+				Assert.Single(Directory.GetFiles(first.ServerPath));
 			}
 			using (TestGame game = new TestGame(second, server: first))
 			{
 				game.ToMap();
-				string downloaded = game.Do("call " + TestGame.MapCanvas + " UIManager.OpenAnotherPopup " + Download, "wait 1",
-					"type " + Download + "/Panel/EmailInput/Text player@example.com",
-					"call " + TestGame.MapCanvas + " UIManager.DownloadScoreFromServer " + Download + "/Panel/EmailInput/Text", "wait 2");
-				Assert.Contains("Toast: Your data was downloaded", downloaded);
+				string Fetch(string email)
+				{
+					return game.Do("call " + TestGame.MapCanvas + " UIManager.OpenAnotherPopup " + Download, "wait 1",
+						"type " + Download + "/Panel/EmailInput/Text " + email,
+						"call " + TestGame.MapCanvas + " UIManager.DownloadScoreFromServer " + Download + "/Panel/EmailInput/Text", "wait 2");
+				}
+				// Another e-mail that differs only in '+' or '_' has no profile of its own.
+				Assert.Contains("Toast: No data found", Fetch("player_k@example.com"));
+				Assert.Contains("Toast: Your data was downloaded", Fetch("player+k@example.com"));
 				Assert.Equal(7, SavedProfile(second).sachinPowerUpCount);
 			}
 		}

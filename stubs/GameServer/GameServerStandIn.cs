@@ -128,13 +128,10 @@ namespace GameServer
 				return HttpUtility.ParseQueryString(reader.ReadToEnd());
 		}
 
-		// One file per e-mail; characters that don't belong in a file name become '_'.
+		// One file per e-mail: the e-mail percent-encoded, so no two e-mails share a name.
 		string ProfileFile(string email)
 		{
-			StringBuilder name = new StringBuilder();
-			foreach (char c in email ?? "")
-				name.Append(char.IsLetterOrDigit(c) || c == '@' || c == '.' || c == '-' || c == '_' ? c : '_');
-			return Path.Combine(profilesFolder, name + ".json");
+			return Path.Combine(profilesFolder, Uri.EscapeDataString(email ?? "") + ".json");
 		}
 
 		static void AnswerText(HttpListenerContext context, int status, string text, string contentType)

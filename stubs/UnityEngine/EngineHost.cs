@@ -23,7 +23,6 @@ namespace UnityEngine
 
 		// What the run did.
 		public static List<string> LogLines = new List<string>();
-		public static Action<string> OnLog;
 		public static List<string> OpenedUrls = new List<string>();
 		public static bool QuitRequested;
 		public static List<string> GuiLabels = new List<string>();
@@ -168,12 +167,6 @@ namespace UnityEngine
 			if (levelToLoad != null) LoadLevelNow();
 		}
 
-		public static void Run(float seconds)
-		{
-			int frames = (int)Math.Round(seconds * 50.0);
-			for (int i = 0; i < frames; i++) Frame();
-		}
-
 		static void Gui(EventType type)
 		{
 			Event.current = new Event(type);
@@ -210,12 +203,6 @@ namespace UnityEngine
 			foreach (var b in behaviours.ToArray())
 				if (!b.destroyed && b.go.activeInHierarchy) Send(b, "OnApplicationQuit");
 			QuitRequested = true;
-		}
-
-		public static void ApplicationPause(bool paused)
-		{
-			foreach (var b in behaviours.ToArray())
-				if (!b.destroyed && b.go.activeInHierarchy) Send(b, "OnApplicationPause", paused);
 		}
 
 		// ---- Life cycle ----
@@ -345,7 +332,6 @@ namespace UnityEngine
 		internal static void Log(string line)
 		{
 			LogLines.Add(line);
-			OnLog?.Invoke(line);
 		}
 
 		// "Exception: <type>: <message> at <first stack frame>"

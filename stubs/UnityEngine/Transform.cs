@@ -26,7 +26,6 @@ namespace UnityEngine
 
 		public Transform parent { get => parentTf; set => SetParent(value); }
 
-		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 
 		// As Unity: the world position, rotation and scale stay where they were.
