@@ -127,9 +127,7 @@ public class LevelSucceedLoader : MonoBehaviour
 										levelCompletedData.StarsEarned=data.StarsEarned;
 								}
 								
-								// This log indexes the list by level number minus one, which
-								// assumes entries are stored in level order.
-								Debug.LogError("Level already played before : ("+UserProfileData.Instance.userLevelData[(data.LevelNum -1)].LevelNum+", "+UserProfileData.Instance.userLevelData[(data.LevelNum-1)].Score+", "+UserProfileData.Instance.userLevelData[(data.LevelNum-1)].StarsEarned+")");
+								Debug.LogError("Level already played before : ("+levelCompletedData.LevelNum+", "+levelCompletedData.Score+", "+levelCompletedData.StarsEarned+")");
 										
 								fileManager.saveUserProfileDataToSDCard();
 							
@@ -143,7 +141,7 @@ public class LevelSucceedLoader : MonoBehaviour
 				UserProfileData.Instance.userLevelData.Add(data);
 				fileManager.saveUserProfileDataToSDCard();
 				
-				Debug.LogError("Level not played before : ("+UserProfileData.Instance.userLevelData[(data.LevelNum-1)].LevelNum+", "+UserProfileData.Instance.userLevelData[(data.LevelNum-1)].Score+", "+UserProfileData.Instance.userLevelData[(data.LevelNum-1)].StarsEarned+")");
+				Debug.LogError("Level not played before : ("+data.LevelNum+", "+data.Score+", "+data.StarsEarned+")");
 				
 				Debug.LogError("Num of UserProfile data 222222 : "+UserProfileData.Instance.userLevelData.Capacity);
 				

@@ -536,14 +536,10 @@ public sealed class SceneBuilder
 			}
 		EngineHost.RegisterPrefab("Prefabs/BGGamePlay", bg);
 
+		// The map's screens after the level screens are poster screens: no level button, blank art.
 		levelScreenPrefab = EngineHost.NewPrefab("LevelMapScreen");
 		levelScreenPrefab.AddComponent<RectTransform>();
-		for (int i = 0; i < 6; i++)
-		{
-			GameObject button = NewButton(levelScreenPrefab, "Level", "");
-			button.AddComponent<AudioSource>();
-			button.AddComponent<AudioHandler>();
-		}
+		levelScreenPrefab.AddComponent<Image>();
 
 		levelListItemPrefab = EngineHost.NewPrefab("LevelListItem");
 		levelListItemPrefab.AddComponent<RectTransform>();

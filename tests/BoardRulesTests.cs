@@ -202,24 +202,4 @@ public class BoardRulesTests
 			Assert.True(Board.Full());
 		}
 	}
-
-	[Fact]
-	public void StarThresholds_AWinOnTheLastMoveShowsTheStarsItsScoreReached()
-	{
-		using (Device device = new Device())
-		using (TestGame game = Board.Start(device, 5))
-		{
-			UserProfileData.Instance.isFirstLaunch = false;	// a first launch's first win has three, whatever the score
-			while (Board.Gc.totalMoves > 1)
-				Board.PlayHint(game);
-			Board.ArrangeOnDead("2 3x 4 5 1 2 3", "4 5x 1 2 3 4 5", Board.Dead[5], Board.Dead[6]);
-			Board.Swipe(game, 1, 3, 1, 4);
-			long score = Board.Gc.currentScore;
-			Objectives o = LevelData.Instance.objectives;
-			int stars = new[] { o.oneStarScorePoints, o.twoStarScorePoints, o.threeStarScorePoints }.Count(s => score >= s);
-			Assert.InRange(stars, 1, 2);
-			Assert.Contains("popups: UI/LevelSucceed_PopUp", game.Do("wait 1.5", "show"));
-			Assert.Equal(stars, Enumerable.Range(1, 3).Count(i => TestGame.GameObjectActive("UI/LevelSucceed_PopUp/Panel/Star" + i)));
-		}
-	}
 }

@@ -18,16 +18,17 @@ public class EditorAndSmallScriptsTests
 		using (TestGame game = new TestGame(device, scene: "LevelEditor"))
 		{
 			game.Do("wait 1");
-			Assert.Contains("Container/PittsburghPA0/Text: Level 1\nCanvas/LevelList/Container/PittsburghPA1/Text: Level 2\nCanvas/LevelList/Container/PittsburghPA2/Text: Level 3\n", List(game, "PittsburghPA"));
+			// Sorted as text: "Level 13" before "Level 2".
+			Assert.Contains("Container/PittsburghPA0/Text: Level 1\nCanvas/LevelList/Container/PittsburghPA1/Text: Level 13\nCanvas/LevelList/Container/PittsburghPA2/Text: Level 18\nCanvas/LevelList/Container/PittsburghPA3/Text: Level 2\n", List(game, "PittsburghPA"));
 			Assert.DoesNotContain("Container/", List(game, "Atlantis"));
 			// Staging reads LevelManager's lists, production the editor's own.
 			GameObject.Find("LevelManager").GetComponent<LevelManager>().LondonLevelDataList.Clear();
-			Assert.Contains("Container/London0/Text: Level 6", List(game, "London"));
+			Assert.Contains("Container/London3/Text: Level 6", List(game, "London"));
 			game.Do("call Canvas/Servers/Staging UIManager.fnSetServerType x");
 			Assert.Equal("Staging", PlayerPrefs.GetString("Server"));
 			Assert.DoesNotContain("Container/", List(game, "London"));
 			game.Do("call Canvas/Servers/Production UIManager.fnSetServerType x");
-			Assert.Contains("Container/London0/Text: Level 6", List(game, "London"));
+			Assert.Contains("Container/London3/Text: Level 6", List(game, "London"));
 		}
 	}
 

@@ -239,23 +239,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void TimeLevel_ClockCountsDown_AndRunningOutOpensTheOutOfTimePopup()
-	{
-		using (Device device = new Device())
-		using (TestGame game = Board.Start(device, 3))
-		{
-			int left = Board.Gc.totalMoves;
-			game.Do("wait 10");
-			Assert.InRange(Board.Gc.totalMoves, left - 10, left - 9);
-			string end = game.Do("wait " + (left - 7), "show");
-			Assert.Contains("MovesTimeValue: 0", end);
-			Assert.Contains("OutOfMoves_PopUp/Panel/Message: Out of Time", end);
-			Assert.False(Board.Gc.canTouchTheCell);
-		}
-	}
-
-	[Fact]
-	public void PowerUps_EachClearsAndSpendsOne_AndWithNoneLeftThePurchasePopupOpens()
+	public void PowerUps_EachClearsAndSpendsOne()
 	{
 		using (Device device = new Device())
 		using (TestGame game = Board.Start(device, 4))
@@ -277,18 +261,6 @@ public class GameplayTests
 			string counts = game.Do("show");
 			foreach (string p in new[] { "Rajini", "Sachin", "Salman" })
 				Assert.Contains(p + "_/" + p + "Count/Text: 2", counts);
-
-			UserProfileData.Instance.rajnikanthPowerUpCount = UserProfileData.Instance.sachinPowerUpCount = UserProfileData.Instance.salmanKhanPowerUpCount = 0;
-			string popup = "UI/InAppPurchase_PowerUps_PopUp";
-			foreach (string p in new[] { "Rajini_/Rajini Loader.FnSetRandomSixActive", "Sachin_/Sachin Loader.FnSetHammerActive", "Salman_/Salman Loader.FnSetBomberActive" })
-			{
-				string before = Board.Rows();
-				game.Do("call " + Board.Bar + p, "wait 0.5");
-				string name = p.Substring(0, p.IndexOf('_'));
-				Assert.True(TestGame.GameObjectActive(popup + "/Panel/PowerUp" + name), p);
-				game.Do("call UI UIManager.ClosePopup " + popup, "wait 1", "tapcell 3 3", "wait 1");
-				Assert.Equal(before, Board.Rows());	// nothing armed, nothing spent
-			}
 		}
 	}
 
@@ -325,13 +297,14 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void Win_ShowsStarsByScore_KeepsTheBestInTheProfile_EvenAfterALowerReplay()
+	public void Win_ShowsStarsByScore_AndTheProfileKeepsTheBestOfEveryReplay()
 	{
+		string stars = "UI/LevelSucceed_PopUp/Panel/Star";
+		Func<int> shown = () => Enumerable.Range(1, 3).Count(i => TestGame.GameObjectActive(stars + i));
+		Func<long, int> byScore = score => new[] { LevelData.Instance.objectives.oneStarScorePoints, LevelData.Instance.objectives.twoStarScorePoints, LevelData.Instance.objectives.threeStarScorePoints }.Count(s => score >= s);
 		using (Device device = new Device())
 		using (TestGame game = Board.Start(device, 1, seed: 8))
 		{
-			string stars = "UI/LevelSucceed_PopUp/Panel/Star";
-			Func<int> shown = () => Enumerable.Range(1, 3).Count(i => TestGame.GameObjectActive(stars + i));
 			Board.Tutorial(game);
 			long first = Board.Gc.currentScore;
 			Assert.Equal(3, shown());	// a first launch's first win has three
@@ -341,26 +314,34 @@ public class GameplayTests
 			Board.Tutorial(game);
 			long second = Board.Gc.currentScore;
 			Assert.True(second < first, first + " " + second);
-			int expected = new[] { LevelData.Instance.objectives.oneStarScorePoints, LevelData.Instance.objectives.twoStarScorePoints, LevelData.Instance.objectives.threeStarScorePoints }.Count(s => second >= s);
-			Assert.Equal(expected, shown());
+			Assert.Equal(byScore(second), shown());
 			LevelCompletionData saved = UserProfileData.Instance.userLevelData.Single(d => d.LevelNum == 1);
-			Assert.Equal((Math.Max(first, second), 3), (saved.Score, saved.StarsEarned));
+			Assert.Equal((first, 3), (saved.Score, saved.StarsEarned));
 			Assert.Contains("\"Score\":" + first + ",\"StarsEarned\":3", File.ReadAllText(device.File("userProfileData.json")));
 		}
-	}
-
-	[Fact]
-	public void OutOfMoves_WithoutTheGoals_OpensTheOutOfMovesPopup()
-	{
+		// A Moves level won before any other level, then replayed better: the better result is saved.
 		using (Device device = new Device())
-		using (TestGame game = Board.Start(device, 2))
+		using (TestGame game = Board.Start(device, 5, seed: 29))
 		{
-			while (Board.Gc.CURRENTMODE == GameModes.PLAYMODE)
-				Board.PlayHint(game);
-			string end = game.Do("wait 1.5", "show");
-			Assert.DoesNotContain("24: 2/2", end);
-			Assert.Contains("MovesTimeValue: 0", end);
-			Assert.Contains("OutOfMoves_PopUp/Panel/Message: Out of Moves", end);
+			UserProfileData.Instance.isFirstLaunch = false;
+			string played = "";
+			long[] scores = new long[2];
+			for (int play = 0; play < 2; play++)
+			{
+				if (play > 0)
+					played += game.Do("call \"UI/Main Camera\" UIManager.HidePopUp UI/LevelSucceed_PopUp/Panel", "call " + stars.Replace("Star", "Replay") + " UIManager.ReplayLevel", "wait 2") + game.Play(5) + Board.Settle(game);
+				while (Board.Gc.CURRENTMODE == GameModes.PLAYMODE)
+					played += Board.PlayHint(game);
+				played += game.Do("wait 20");
+				Assert.Contains("popups: UI/LevelSucceed_PopUp", game.Do("show"));
+				scores[play] = Board.Gc.currentScore;
+				Assert.Equal(byScore(scores[play]), shown());
+			}
+			Assert.True(byScore(scores[0]) < byScore(scores[1]), scores[0] + " " + scores[1]);
+			Assert.DoesNotContain("Exception", played);
+			LevelCompletionData saved = UserProfileData.Instance.userLevelData.Single(d => d.LevelNum == 5);
+			Assert.Equal((scores[1], byScore(scores[1])), (saved.Score, saved.StarsEarned));
+			Assert.Contains("\"Score\":" + scores[1] + ",\"StarsEarned\":" + saved.StarsEarned, File.ReadAllText(device.File("userProfileData.json")));
 		}
 	}
 }

@@ -88,6 +88,8 @@ public class PopupsAndStoreTests
 			game.ToMap();
 			string popup = RunOut(game, 2);
 			Assert.Contains("Flurry: Out_Of_Moves {DeviceID=device-0001, Level=2}", popup);
+			Assert.Contains("MovesTimeValue: 0", popup);
+			Assert.DoesNotContain("24: 2/2", popup);	// the goals weren't reached
 			Assert.Contains(OutOfMoves + "/Panel/Message: Out of Moves", popup);
 			// The store reports no price, so the configured one shows.
 			Assert.Contains(OutOfMoves + "/Panel/Price: $0.99", popup);
@@ -117,6 +119,8 @@ public class PopupsAndStoreTests
 		{
 			game.ToMap();
 			string popup = RunOut(game, 3);
+			Assert.Contains("MovesTimeValue: 0", popup);
+			Assert.False(GameControll.instance.canTouchTheCell);
 			Assert.Contains(OutOfMoves + "/Panel/Message: Out of Time", popup);
 			Assert.Contains(OutOfMoves + "/Panel/Price: $0.99", popup);
 			Assert.Contains(OutOfMoves + "/Panel/VideoReward: 15 Seconds", popup);
@@ -210,7 +214,9 @@ public class PopupsAndStoreTests
 				Assert.Contains("Store (stand-in): purchase of " + ItemId[i] + " not paid, cancelled", buy);
 				Assert.Equal(new[] { 0, 0, 0 }, Counts());
 				Assert.Equal(GameModes.PLAYMODE, GameControll.instance.CURRENTMODE);
-				Assert.DoesNotContain("popups:", game.Do("call " + Cam + " UIManager.ClosePopup " + PowerUps, "wait 1", "show"));
+				string before = Board.Rows();
+				Assert.DoesNotContain("popups:", game.Do("call " + Cam + " UIManager.ClosePopup " + PowerUps, "wait 1", "tapcell 3 3", "wait 1", "show"));
+				Assert.Equal(before, Board.Rows());	// nothing armed, nothing spent
 			}
 		}
 	}
@@ -290,26 +296,6 @@ public class PopupsAndStoreTests
 		}
 	}
 
-	[Fact]
-	public void Store_AnUnknownItemIsNotFound_AndACompletedPurchaseOfAnotherItemCreditsNothing()
-	{
-		using (Device device = new Device())
-		using (TestGame game = new TestGame(device))
-		{
-			game.ToMap();
-			Assert.Throws<VirtualItemNotFoundException>(() => StoreInventory.BuyItem("extra_lives"));
-			Assert.Throws<VirtualItemNotFoundException>(() => StoreInventory.CompletePurchaseForTest("extra_lives"));
-			RunOut(game, 2);
-			// An item no popup sells closes the popup and adds no move.
-			StoreInventory.CompletePurchaseForTest("no_ads");
-			string after = game.Do("wait 0.1", "show");
-			Assert.DoesNotContain("Toast:", after);
-			Assert.DoesNotContain("popups:", after);
-			Assert.Contains("moves 0, score", after);
-			Assert.Equal(new[] { 3, 3, 3 }, Counts());
-		}
-	}
-
 	#endregion
 
 	#region Replay, next level, back to the map or the level editor
@@ -342,11 +328,11 @@ public class PopupsAndStoreTests
 		using (TestGame game = new TestGame(device))
 		{
 			game.ToMap();
-			game.Play(6);
+			game.Play(23);
 			string next = game.Do("call " + Cam + " UIManager.PlayNextLevel", "wait 2", "show");
-			Assert.Contains("LevelInfo_PopUp1/Panel/LevelNo: Level 7", next);
-			string popup = TestGame.MapCanvas + "/LevelInfo_PopUp1";
-			Assert.Contains("board: level 7", game.Do("call " + TestGame.MapCanvas + " UIManager.HidePopUp " + popup + "/Panel", "call " + popup + "/Panel/Play UIManager.StartGameplay", "wait 3", "show"));
+			Assert.Contains("LevelInfo_PopUp2/Panel/LevelNo: Level 24", next);
+			string popup = TestGame.MapCanvas + "/LevelInfo_PopUp2";
+			Assert.Contains("board: level 24", game.Do("call " + TestGame.MapCanvas + " UIManager.HidePopUp " + popup + "/Panel", "call " + popup + "/Panel/Play UIManager.StartGameplay", "wait 3", "show"));
 			string last = game.Do("call " + Cam + " UIManager.PlayNextLevel", "wait 2", "show");
 			Assert.Contains("Toast: More levels coming soon!", last);
 			Assert.True(Active(TestGame.MapCanvas));

@@ -16,11 +16,13 @@ public class ScreensTests
 		using (TestGame game = new TestGame(device))
 		{
 			game.ToMap();
-			Assert.Contains("scrollbar 0.33", game.Do(Left, "wait 1", "show"));
-			Assert.Contains("scrollbar 1\n", game.Do(Left, "wait 1", Left, "wait 1", Left, "wait 1", "show"));
+			Assert.Contains("scrollbar 0.25", game.Do(Left, "wait 1", "show"));
+			// Four screens of levels, then the poster screen made from the map's screen prefab.
+			Assert.Contains("scrollbar 1\n", game.Do(Left, "wait 1", Left, "wait 1", Left, "wait 1", Left, "wait 1", "show"));
+			Assert.Empty(GameObject.Find(Canvas + "/ScrollView/Content/4").GetComponentsInChildren<Button>());
 			Assert.Contains("scrollbar 1\n", game.Do("swipe 500 1000 540 1000", "wait 1", "show"));
-			Assert.Contains("scrollbar 0.67", game.Do(Right, "wait 1", "show"));
-			Assert.Contains("scrollbar 0\n", game.Do(Right, "wait 1", Right, "wait 1", Right, "wait 1", "show"));
+			Assert.Contains("scrollbar 0.75", game.Do(Right, "wait 1", "show"));
+			Assert.Contains("scrollbar 0\n", game.Do(Right, "wait 1", Right, "wait 1", Right, "wait 1", Right, "wait 1", "show"));
 			// Back on the first screen of a first launch, the tutorial panel shows.
 			Assert.True(TestGame.GameObjectActive(Canvas + "/TutorialPanel"));
 		}
@@ -34,7 +36,7 @@ public class ScreensTests
 		{
 			game.Do("wait 3");
 			UserProfileData.Instance.lastPlayedLevel = 8;
-			Assert.Contains("scrollbar 0.33", game.ToMap() + game.Do("show"));
+			Assert.Contains("scrollbar 0.25", game.ToMap() + game.Do("show"));
 		}
 	}
 
