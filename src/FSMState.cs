@@ -52,11 +52,13 @@ public class FSMState : MonoBehaviour
 		}
 		else if (state == 2)
 		{
+			bool fromLobby = currentScreenCode == 0;
 			currentScreenCode = 2;
 			gamePlayScreen.SetActive(false);
 			levelMapScreen.SetActive(true);
-			// Raised once the map is on, so the map's listeners have subscribed in their OnEnable.
-			if (UserProfileData.Instance.isFirstLaunch)
+			// Raised once the map is on, so the map's listeners have subscribed in their OnEnable,
+			// and only when the map follows the lobby.
+			if (fromLobby && UserProfileData.Instance.isFirstLaunch)
 			{
 				if (OpenTutorialModeEvent != null)
 				{

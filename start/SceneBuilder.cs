@@ -334,7 +334,7 @@ public sealed class SceneBuilder
 			GameObject toggle = Ui("Settings_Button", settings);
 			toggle.AddComponent<Image>();
 			toggle.AddComponent<Toggle>().isOn = false;
-			AnimatedButton(settings, "Volume", false);
+			AnimatedButton(settings, "Volume", false).AddComponent<AudioHandler>();
 			AnimatedButton(settings, "Music", false);
 			AnimatedButton(settings, "Exit", false);
 		}
@@ -411,23 +411,35 @@ public sealed class SceneBuilder
 		lm.lvlIm1920 = Holder(Panel(t1920), "LvlIm").GetComponent<Image>();
 		lm.goals1920 = Holder(Panel(t1920), "GoalsIm").GetComponent<Image>();
 
-		ui.AddComponent<ShownAsLoaded>().objects = lookedUp.ToArray();
+		ShownAsLoaded shown = ui.AddComponent<ShownAsLoaded>();
+		shown.objects = lookedUp.ToArray();
+		shown.ui = uim;
 	}
 
 	/// <summary>
 	/// In Unity each level's play screen came fresh from its scene; here the one "UI" screen is shown
 	/// again for every level. GameObject.Find sees only active objects, and each new GameControll
 	/// finds its effects and goal objects by path before hiding them, so when the screen is shown
-	/// these objects get back the active state they have in the scene.
+	/// these objects get back the active state they have in the scene, and the settings panel,
+	/// which UIManager hides with its toggle when it closes, comes back as loaded.
 	/// </summary>
 	public sealed class ShownAsLoaded : MonoBehaviour
 	{
 		public GameObject[] objects;
+		public UIManager ui;
 
 		void OnEnable()
 		{
 			foreach (GameObject go in objects)
 				go.SetActive(true);
+			// The settings panel the layout picked: shown, closed, its toggle off and pressable.
+			ui.settingsPanel.SetActive(true);
+			ui.settingsPanel.GetComponent<Button>().interactable = true;
+			Toggle toggle = ui.settingsPanel.GetComponentInChildren<Toggle>();
+			toggle.isOn = false;
+			toggle.interactable = true;
+			foreach (GameObject element in ui.settingsPanelElements)
+				element.SetActive(false);
 		}
 	}
 

@@ -312,7 +312,7 @@ public class PopupsAndStoreTests
 			// The button hides its popup and replays, as the map's play button does.
 			string map = game.Do("call " + Cam + " UIManager.HidePopUp UI/LevelFailed_PopUp1/Panel", "call UI/LevelFailed_PopUp1/Panel/Replay UIManager.ReplayLevel", "wait 2", "show");
 			Assert.False(Active("UI"));
-			Assert.Contains("popups: " + TestGame.MapCanvas + "/LevelInfo_PopUp1", map);
+			Assert.Contains("popups: " + TestGame.MapCanvas + "/LevelInfo_PopUp1\n", map);	// alone, on a first launch too
 			Assert.Contains("LevelInfo_PopUp1/Panel/LevelNo: Level 2", map);
 			Assert.Contains("LevelInfo_PopUp1/Panel/TargetScore/Text: 2000", map);
 			string again = game.Do("call " + TestGame.MapCanvas + " UIManager.HidePopUp " + TestGame.MapCanvas + "/LevelInfo_PopUp1/Panel", "call " + TestGame.MapCanvas + "/LevelInfo_PopUp1/Panel/Play UIManager.StartGameplay", "wait 3", "show");

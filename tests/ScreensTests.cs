@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -75,6 +76,41 @@ public class ScreensTests
 			Assert.Contains("SettingsPanel: open Help, Info, Facebook, Twitter\n", game.Do(toggle, "wait 0.1", "show"));
 			Assert.DoesNotContain("SettingsPanel", game.Do("wait 1", "show"));
 			Assert.True(GameObject.Find(Canvas + "/SettingsButton").GetComponent<Toggle>().interactable);
+		}
+	}
+
+	[Fact]
+	public void PlaySettings_OpenInEveryLevelPlayed_AndVolumeTurnsTheSoundOffAndOn()
+	{
+		using (Device device = new Device())
+		using (TestGame game = Board.Start(device, 2))
+		{
+			string toggle = "call UI/SettingsPanel/Settings_Button UIManager.SettingsPanel UI/SettingsPanel/Settings_Button";
+			string volume = "call UI/SettingsPanel/Volume AudioHandler.ToggleSound";
+			Assert.Contains("UI/SettingsPanel: open Volume, Music, Exit", game.Do(toggle, "wait 1", "show"));
+			game.Do(volume, toggle, "wait 1");
+			Assert.Equal("false", PlayerPrefs.GetString("isSoundOn"));
+			Assert.DoesNotContain("UI/SettingsPanel", game.Do("show"));
+			AudioSource matches = Board.Gc.GetComponent<AudioSource>();
+			matches.Played.Clear();
+			Board.Arrange(0, Board.Dead.Skip(1).Prepend("2 2 1 2 5 1 2x").ToArray());
+			Board.Swipe(game, 3, 0, 2, 0);
+			Assert.Equal(24, Board.Gc.totalMoves);
+			Assert.Empty(matches.Played);
+
+			game.Do("call \"UI/Main Camera\" UIManager.LoadMapScene", "wait 1");
+			AudioSource click = GameObject.Find(TestGame.LevelButton(3)).GetComponent<AudioSource>();
+			game.Play(3);
+			Assert.Empty(click.Played);
+			// The next level's play screen shows its settings toggle again.
+			Assert.True(TestGame.GameObjectActive("UI/SettingsPanel/Settings_Button"));
+			Assert.Contains("UI/SettingsPanel: open Volume, Music, Exit", game.Do(toggle, "wait 1", "show"));
+			game.Do(volume);
+			Assert.Equal("true", PlayerPrefs.GetString("isSoundOn"));
+			matches = Board.Gc.GetComponent<AudioSource>();
+			Board.Arrange(0, Board.Dead.Skip(1).Prepend("2 2 1 2 5 1 2x").ToArray());
+			Board.Swipe(game, 3, 0, 2, 0);
+			Assert.NotEmpty(matches.Played);
 		}
 	}
 
