@@ -91,14 +91,17 @@ public class ScreensTests
 			game.Do(volume, toggle, "wait 1");
 			Assert.Equal("false", PlayerPrefs.GetString("isSoundOn"));
 			Assert.DoesNotContain("UI/SettingsPanel", game.Do("show"));
+			string[] threeInARow = Board.Dead.Skip(1).Prepend("2 2 1 2 5 1 2x").ToArray();
 			AudioSource matches = Board.Gc.GetComponent<AudioSource>();
 			matches.Played.Clear();
-			Board.Arrange(0, Board.Dead.Skip(1).Prepend("2 2 1 2 5 1 2x").ToArray());
+			Board.Arrange(0, threeInARow);
 			Board.Swipe(game, 3, 0, 2, 0);
 			Assert.Equal(24, Board.Gc.totalMoves);
 			Assert.Empty(matches.Played);
 
 			game.Do("call \"UI/Main Camera\" UIManager.LoadMapScene", "wait 1");
+			// Level 2's button clicked while the sound was on; level 3's clicks with it off.
+			Assert.Single(GameObject.Find(TestGame.LevelButton(2)).GetComponent<AudioSource>().Played);
 			AudioSource click = GameObject.Find(TestGame.LevelButton(3)).GetComponent<AudioSource>();
 			game.Play(3);
 			Assert.Empty(click.Played);
@@ -108,7 +111,7 @@ public class ScreensTests
 			game.Do(volume);
 			Assert.Equal("true", PlayerPrefs.GetString("isSoundOn"));
 			matches = Board.Gc.GetComponent<AudioSource>();
-			Board.Arrange(0, Board.Dead.Skip(1).Prepend("2 2 1 2 5 1 2x").ToArray());
+			Board.Arrange(0, threeInARow);
 			Board.Swipe(game, 3, 0, 2, 0);
 			Assert.NotEmpty(matches.Played);
 		}
