@@ -402,8 +402,8 @@ public partial class GameControll : MonoBehaviour
     /// <summary>
     /// The score bar is split into three bands weighted 0.23, 0.21 and 0.3 of its fill, each scaled
     /// by the width of its star band. Example with stars at 1000/2000/3000, current 900 and score
-    /// 300: the 100 left in band one adds 100 * 0.23 / 1000 = 0.023, then 300 * 0.21 / 1000 = 0.063
-    /// is added, so the fill grows by 0.086.
+    /// 300: the 100 left in band one adds 100 * 0.23 / 1000 = 0.023, then the other 200 add
+    /// 200 * 0.21 / 1000 = 0.042, so the fill grows by 0.065.
     /// </summary>
     public void updateGameScore(long score)
     {
@@ -428,7 +428,7 @@ public partial class GameControll : MonoBehaviour
                 long left = twoStarScore - currentScore;
                 val = left * 0.21f / levelPoints;
                 levelPoints = threeStarScore - twoStarScore;
-                val += score * 0.3f / levelPoints;
+                val += (score - left) * 0.3f / levelPoints;
             }
 
         }
@@ -446,7 +446,7 @@ public partial class GameControll : MonoBehaviour
                 long left = oneStarScore - currentScore;
                 val = left * 0.23f / levelPoints;
                 levelPoints = twoStarScore - oneStarScore;
-                val += score * 0.21f / levelPoints;
+                val += (score - left) * 0.21f / levelPoints;
             }
         }
         scoreBar.fillAmount += val;
@@ -728,6 +728,7 @@ public partial class GameControll : MonoBehaviour
         else if (instance != this)
         {
             Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(gameObject);
 
@@ -915,7 +916,7 @@ public partial class GameControll : MonoBehaviour
                             levelSuccessFailDict.Add("Stars", starsEarned.ToString());
                             levelSuccessFailDict.Add("Extra_Chances_Taken", extraChancesCountPerLvl.ToString());
                             
-                            FlurryAgent.Instance.logEvent("Average_Level_Score", levelSuccessFailDict);
+                            FlurryAgent.Instance.logEvent("Level_Completion_Success", levelSuccessFailDict);
 
                         }
                         catch (Exception ex)
@@ -986,16 +987,21 @@ public partial class GameControll : MonoBehaviour
                     }
                     else if (totalMoves == 0)
                     {
-                        // Unlike the other analytics calls, this one has no try block, so an
-                        // exception here would skip the popup.
-                        Dictionary<string, string> levelFailDict = new Dictionary<string, string>();
-                        levelFailDict.Add("DeviceID", SystemInfo.deviceUniqueIdentifier);
-                        levelFailDict.Add("Level", LevelData.Instance.levelName.Split()[1]);
-                        levelFailDict.Add("Reason_Of_Failure", "Out Of Moves");
-                        levelFailDict.Add("Score", currentScore.ToString());
-                        levelFailDict.Add("Extra_Chances_Taken", extraChancesCountPerLvl.ToString());
-                        
-                        FlurryAgent.Instance.logEvent("Level_Completion_Failure", levelFailDict);
+                        try
+                        {
+                            Dictionary<string, string> levelFailDict = new Dictionary<string, string>();
+                            levelFailDict.Add("DeviceID", SystemInfo.deviceUniqueIdentifier);
+                            levelFailDict.Add("Level", LevelData.Instance.levelName.Split()[1]);
+                            levelFailDict.Add("Reason_Of_Failure", "Out Of Moves");
+                            levelFailDict.Add("Score", currentScore.ToString());
+                            levelFailDict.Add("Extra_Chances_Taken", extraChancesCountPerLvl.ToString());
+                            
+                            FlurryAgent.Instance.logEvent("Level_Completion_Failure", levelFailDict);
+                        }
+                        catch (Exception ex)
+                        {
+                            Debug.LogError(ex.StackTrace.ToString());
+                        }
                         if (OnOutOfMovesPopupEvent != null)
                         {
                             OnOutOfMovesPopupEvent(1);                    // Show Out Of Moves Popup both time and Move over

@@ -102,6 +102,12 @@ public partial class GameControll : MonoBehaviour
     ConnectorItem getConnectorItem()
     {
         ConnectorItem item = null;
+        // With no such target on the board there is none to find, and the minion stays.
+        bool found = false;
+        foreach (ConnectorItem tile in tilesArr)
+            found |= !tile.cell.IsEmpty && !tile.cell.hasBlock && !tile._moving && !tile.isLocked && tile.cell.cellType != CellData.TileTypes.bomb;
+        if (!found)
+            return null;
         while (true)
         {
             // Range with int bounds excludes 7, so x and y run from 0 to 6.
@@ -357,16 +363,17 @@ public partial class GameControll : MonoBehaviour
         }
 
         // At most one special and one obstacle, a block or a bomb, are chosen first. The rest, up
-        // to six, are filled from plain tiles. The fill never takes a cell with a block.
+        // to six, are filled from plain tiles. The fill never takes a cell with a block, and each
+        // candidate drawn leaves the list, so a board with fewer plain tiles ends the fill.
         int norm = randomSix.Count;
-        while (norm < 6)
+        while (norm < 6 && random.Count > 0)
         {
             int startCell = UnityEngine.Random.Range(0, random.Count);
             ConnectorItem itm = (ConnectorItem)random[startCell];
+            random.RemoveAt(startCell);
             if (!randomSix.Contains(itm) && !itm.cell.hasBlock && !itm.cell.IsEmpty)
             {
-                randomSix.Add(random[startCell]);
-                random.RemoveAt(startCell);
+                randomSix.Add(itm);
                 norm++;
             }
         }

@@ -167,9 +167,10 @@ public partial class GameControll : MonoBehaviour
                             item.GetComponentInChildren<SpriteRenderer>().sprite = spr;
                             item.specialType = i; item.isSpecial = true;
                         }
-                        // This flag is set on every tile, not only those of the chosen colour, so
-                        // fnDestroyMatchObjects later clears or detonates the whole board.
-                        item.explodeLater = true;
+                        // Every piece of the chosen colour is flagged, so fnDestroyMatchObjects
+                        // later detonates or clears those pieces alone.
+                        if ((int)item.cell.cellType == type && item.specialType != 5)
+                            item.explodeLater = true;
                     }
                     break;
 

@@ -436,6 +436,7 @@ public partial class GameControll : MonoBehaviour {
 							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && nextItem.specialType!=5 && nextItem.matchNo == 0) {
 								nextItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (nextItem);
+								flag1 =true;
 							}
 						}
 						if (middleItem.point.y - 1 >= 0) {
@@ -444,6 +445,7 @@ public partial class GameControll : MonoBehaviour {
 							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && previousItem.specialType!=5 && previousItem.matchNo == 0) {
 								previousItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (previousItem);
+								flag =true;
 							}
 						}
 						if (flag || flag1) {
@@ -475,6 +477,7 @@ public partial class GameControll : MonoBehaviour {
 								nextItem.tag = ItemState.ONE_MATCH.ToString ();
 
 								pair.Add (nextItem);
+								flag1 =true;
 							}
 						}
 						if (middleItem.point.y - 1 >= 0) {
@@ -483,6 +486,7 @@ public partial class GameControll : MonoBehaviour {
 							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && previousItem.specialType!=5 && previousItem.matchNo == 0) {
 								previousItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (previousItem);
+								flag =true;
 							}
 						}
 						if (flag || flag1) {

@@ -365,8 +365,8 @@ public partial class GameControll : MonoBehaviour
 						p.explode = false;
 
 						// The cross picks any colour in 1..5 and does not exclude its own. Cross
-						// tiles are skipped by the colour test, and this tile was reset just
-						// above, so it is never picked again.
+						// tiles and this tile, reset just above, are skipped by the colour test,
+						// so it is not cleared twice.
 						var num = UnityEngine.Random.Range(1, 6);
 						if (String.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
 						{
@@ -379,7 +379,7 @@ public partial class GameControll : MonoBehaviour
 						// chains.
 						foreach (ConnectorItem tile in tilesArr)
 						{
-							if (((int)tile.cell.cellType == num) && (tile.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS))
+							if (((int)tile.cell.cellType == num) && (tile.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS) && tile != p)
 							{
 								tile.GetComponentInChildren<Animator>().SetTrigger("Destroy");
 							}
@@ -390,7 +390,7 @@ public partial class GameControll : MonoBehaviour
 							for (int j = 0; j < 7; j++)
 							{
 								ConnectorItem tile = tilesArr[i, j];
-								if (((int)tile.cell.cellType == num) && (tile.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS))
+								if (((int)tile.cell.cellType == num) && (tile.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS) && tile != p)
 								{
 									if (tile.isSpecial)
 									{

@@ -858,10 +858,7 @@ public partial class GameControll : MonoBehaviour
             return dropMode;
         }
         ConnectorItem oneUpRightObj = FindTileAt(item.point.x + 1, item.point.y - 1);
-        // The top-right branch also requires an upper-left neighbour, so cells in column 0 never
-        // report TOPRIGHT.
-        if (oneUpLeftObj != null &&
-            oneUpRightObj != null &&
+        if (oneUpRightObj != null &&
             CheckForDropMode(oneUpRightObj) != DROPMODE.NONE &&
             !checkIfLineExistBetweentwoCells(item, oneUpRightObj) // Top-Right
             )

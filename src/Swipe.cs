@@ -3,10 +3,9 @@ using UnityEngine;
 public class Swipe : MonoBehaviour
 {
     /// <summary>
-    /// Integer division: on a 1080-wide screen this is 3, not 3.375, and any width under 320 gives
-    /// 0, making every threshold zero.
+    /// The screen's width over 320: 3.375 on a 1080-wide screen.
     /// </summary>
-    private static float XMultiplier = Screen.width / 320;
+    private static float XMultiplier = Screen.width / 320f;
 
     /// <summary>
     /// Returns LEFT, RIGHT, TOP or BOTTOM for a swipe from a to b, or null when too short, too long

@@ -24,6 +24,18 @@ public class BoardRulesTests
 			Board.ArrangeOnDead("1 2 1 4 5 1 2", "1 1 5 1 1 3 4");
 			Board.Swipe(game, 2, 5, 2, 6);
 			Assert.Equal("1x", Board.At(2, 6));
+			// A run of six or seven with a tile beside its middle is a cross: a five-special, and the
+			// first cells of the run stay. The hammer on (0,0) sets the board going.
+			foreach (string[] rows in new[] { new[] { "2 3 4 1 5 3 4", "1 1 1 1 1 1 2" }, new[] { "2 3 4 5 1 3 4", "1 1 1 1 1 1 1" } })
+			{
+				Board.ArrangeOnDead(rows);
+				Board.Cleared();
+				game.Do("call " + Board.Bar + "Sachin_/Sachin Loader.FnSetHammerActive", "tapcell 0 0");
+				Board.Settle(game);
+				string cleared = " " + Board.Cleared() + " ";
+				Assert.True(Board.Rows().Contains("1f") && !cleared.Contains(" 0,6 "), Board.Rows() + "\n" + cleared);
+				Assert.Equal(rows[1].EndsWith("1"), !cleared.Contains(" 1,6 "));
+			}
 		}
 	}
 
@@ -42,6 +54,12 @@ public class BoardRulesTests
 			Board.ArrangeOnDead("2 3 4 5x 1 2 3", "4 5 1 2 3 4 5", "1 2 3 4 5 1 2", "3 4 5 1 2 3 4");
 			Board.Swipe(game, 3, 3, 3, 4);
 			Assert.Equal("1,0 4,1 2,2 0,3 3,3 5,3 3,4 1,5 6,5 4,6", Board.Cleared());
+			// A colour bomb and a striped tile: the tiles of that colour, (0,0) and the swapped (3,3) among
+			// them, go off as stripes; a tile of another colour away from them stays.
+			Board.Arrange(0, "1 3 4 5 2 3 4", "4 5 2 3 4 5 2", "2 3 4 5 2 3 4", "4 5 2 3x 4 5 2", "2 3 4 1h 2 3 4", "4 5 2 3 4 5 2", "1 3 4 5 2 3 1");
+			Board.Swipe(game, 3, 3, 3, 4);
+			string cleared = Board.Cleared();
+			Assert.True(cleared.StartsWith("0,0 1,0 2,0 3,0 4,0 5,0 6,0") && cleared.Contains("0,3 1,3 2,3 4,3 5,3 6,3") && !cleared.Contains("3,2"), cleared);
 		}
 	}
 
