@@ -21,7 +21,7 @@ public class FSMState : MonoBehaviour
 
 	void Update()
 	{
-		// The same wait as the posters: the level count is the list's Capacity, nonzero once read.
+		// The same wait as the posters: the list's Capacity is nonzero once the levels are read.
 		if (currentScreenCode == 0 && !lobbyReady && GameObject.Find("LevelManager").GetComponent<LevelManager>().levelDataList.Capacity > 0)
 		{
 			lobbyReady = true;

@@ -65,17 +65,11 @@ public class FileManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Parses the level data text. The game takes a list's Capacity as its count, so every list
-	/// built here is made from an array and holds exactly its items.
+	/// Parses the level data text.
 	/// </summary>
 	public static LevelDataConfig parseLevelDataConfig(string levelData)
 	{
-		LevelDataConfig levelDataConfig = JsonReader.Deserialize<LevelDataConfig>(levelData);
-		foreach (LevelData level in levelDataConfig.levels)
-		{
-			level.objectives.collectObstacles = new List<CollectObstacles>(level.objectives.collectObstacles.ToArray());
-		}
-		return levelDataConfig;
+		return JsonReader.Deserialize<LevelDataConfig>(levelData);
 	}
 
 	public static List<LevelData> levelDataListForCity(LevelData[] levels, string city)

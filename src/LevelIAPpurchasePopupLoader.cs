@@ -152,11 +152,15 @@ public class LevelIAPpurchasePopupLoader : MonoBehaviour
 				inappPrice.text = price;
 				inappMultiplier.text = "X " + ConfigData.Instance.inAppPurchase.inAppSachinPowerUpReward;
 			} else if (obj == 3) {
-				Dictionary<String,String> flurryDict = new Dictionary<string, string> ();
-				flurryDict.Add ("DeviceID", SystemInfo.deviceUniqueIdentifier);
-				flurryDict.Add ("Level", LevelData.Instance.levelName.Split (new char[]{}) [1]);	
-				flurryDict.Add ("Power_Up", "Boomtastic");
-				FlurryAgent.Instance.logEvent ("Powerup_Purchase_Taps", flurryDict);
+				try {
+					Dictionary<String,String> flurryDict = new Dictionary<string, string> ();
+					flurryDict.Add ("DeviceID", SystemInfo.deviceUniqueIdentifier);
+					flurryDict.Add ("Level", LevelData.Instance.levelName.Split (new char[]{}) [1]);	
+					flurryDict.Add ("Power_Up", "Boomtastic");
+					FlurryAgent.Instance.logEvent ("Powerup_Purchase_Taps", flurryDict);
+				} catch (Exception e) {
+					Debug.LogError (e.StackTrace.ToString ());
+				}
 				string price = GameObject.Find ("SoomlaManager").GetComponent<SoomlaManager> ().inappItemsPriceList [IAPAssets.SALMAN_POWERUP.ItemId];
 				if (string.IsNullOrEmpty (price)) {
 					price = "Rs. " + ConfigData.Instance.inAppPurchase.inAppSalmanPowerUpPrice;

@@ -100,9 +100,7 @@ public class LevelInfoLoader : MonoBehaviour
 		// A second selection while either popup is open is ignored.
 		if (levelPopup1.activeSelf || levelPopup2.activeSelf)
 			return;
-		// Capacity is the list's allocated size, not its item count, so a list with spare capacity
-		// and no goals still counts here.
-		if (LevelData.Instance.objectives.targetScorePoints > 0 && LevelData.Instance.objectives.collectObstacles.Capacity > 0) {
+		if (LevelData.Instance.objectives.targetScorePoints > 0 && LevelData.Instance.objectives.collectObstacles.Count > 0) {
 			//Open popup1
 			levelPopup2.SetActive (false);
 			levelPopup1.SetActive (true);

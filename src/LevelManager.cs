@@ -22,7 +22,7 @@ public class LevelManager : MonoBehaviour {
 						if (_instance == null)
 						{
 							
-							_instance=new LevelManager();
+							_instance=GameObject.Find("LevelManager").GetComponent<LevelManager>();
 						}
 					}
 				}

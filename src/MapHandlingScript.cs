@@ -28,7 +28,7 @@ public class MapHandlingScript : MonoBehaviour {
 		void Start(){
 				
 				levelManager=GameObject.Find("LevelManager").GetComponent<LevelManager>();
-				totalLevels=levelManager.levelDataList.Capacity;
+				totalLevels=levelManager.levelDataList.Count;
 				// With lastPlayedLevel 13, levelNo is 14 and the start screen is (14-1)/6 = 2.
 				levelNo= UserProfileData.Instance.lastPlayedLevel+1;
 				preScNo =(levelNo-1) / 6;

@@ -15,7 +15,5 @@ public class Objectives
 	public long twoStarScorePoints;
 	public long threeStarScorePoints;
 
-	// The game reads Capacity as the number of goals, so FileManager rebuilds this list to its exact
-	// size after parsing.
 	public List<CollectObstacles> collectObstacles = new List<CollectObstacles>();
 }

@@ -51,9 +51,9 @@ public class PostersDownloadHandler : MonoBehaviour {
 		if(string.IsNullOrEmpty(www.text) || www.error != null)
 		{
 			// With no usable response, posters load from the disk cache only, using an empty URL.
-			// Numbering runs from 4 to ceil(capacity/6); a capacity of 40 gives ceil(6.67) = 7, so
+			// Numbering runs from 4 to ceil(levels/6); 40 levels give ceil(6.67) = 7, so
 			// Posters 4 to 7.
-			for(int i=4;i<=Mathf.Ceil(GameObject.Find ("LevelManager").GetComponent<LevelManager>().levelDataList.Capacity/6f);i++)
+			for(int i=4;i<=Mathf.Ceil(GameObject.Find ("LevelManager").GetComponent<LevelManager>().levelDataList.Count/6f);i++)
 			{
 				StartCoroutine(LoadImages("","Poster "+i));
 			}

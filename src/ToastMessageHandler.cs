@@ -21,7 +21,8 @@ public class ToastMessageHandler : MonoBehaviour
 		// key.
 		toastMessage.text = LocalizationManager.instance.GetWord(PlayerPrefs.GetString("SLanguageL"), message);
 		toastPanel.SetActive (true);
-		// Each call schedules another hide, so an earlier timer can hide a newer message early.
+		// A newer message cancels the hide scheduled for the one before, so each shows for two seconds.
+		CancelInvoke ("ResetToastMessage");
 		Invoke ("ResetToastMessage", 2);
 	}
 

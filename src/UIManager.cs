@@ -475,9 +475,9 @@ public class UIManager : MonoBehaviour
 		}
 		Destroy (GameObject.Find("BGGamePlay"));
 		Destroy (GameObject.Find("New Game Object"));
-		// The last level is detected when the current number equals the list's Capacity; then a
+		// The last level is detected when the current number equals the list's Count; then a
 		// toast is shown and state 2 is raised without setting new level data.
-		if (Convert.ToInt16 (LevelData.Instance.levelName.Split () [1]) == GameObject.Find("LevelManager").GetComponent<LevelManager>().levelDataList.Capacity) 
+		if (Convert.ToInt16 (LevelData.Instance.levelName.Split () [1]) == GameObject.Find("LevelManager").GetComponent<LevelManager>().levelDataList.Count) 
 		{
 			GameObject.Find ("ToastMessageHandler").GetComponent<ToastMessageHandler>().SetToastMessage("Toast.MoreLevels");
 
@@ -651,7 +651,7 @@ public class UIManager : MonoBehaviour
 			"\nPowerUpCount3       : "+UserProfileData.Instance.salmanKhanPowerUpCount+
 			"\nLevels Played       : "+UserProfileData.Instance.maxLevelPlayed;
 
-		Application.OpenURL ("mailto:support@gamestudio.example?subject="+subject+"&body="+body);
+		Application.OpenURL ("mailto:support@gamestudio.example?subject="+Uri.EscapeDataString(subject)+"&body="+Uri.EscapeDataString(body));
 	}
 
 	public void ClosePopup(GameObject popup)

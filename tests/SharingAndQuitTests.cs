@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Pathfinding.Serialization.JsonFx;
 using Xunit;
@@ -15,7 +16,8 @@ public class SharingAndQuitTests
 			Assert.Contains("OpenURL: https://www.facebook.com/sharer/sharer.php?u=", game.Do("call FBHandler FBHandler.ShareToFB"));
 			Assert.Contains("OpenURL: https://twitter.com/intent/tweet?text=", game.Do("call FBHandler FBHandler.Tweet"));
 			string mail = game.Do("call " + TestGame.MapCanvas + " UIManager.SendMail", "wait 1");
-			Assert.Contains("OpenURL: mailto:support@gamestudio.example?subject=", mail);
+			mail = Uri.UnescapeDataString(mail.Substring(mail.IndexOf("OpenURL: ")).Split('\n')[0]);
+			Assert.StartsWith("OpenURL: mailto:support@gamestudio.example?subject=Support mail", mail);
 			Assert.Contains("DeviceID            : device-0001", mail);
 			Assert.Contains("PowerUpCount2       : 3", mail);
 			Assert.Contains("Interstitial ad (stand-in)", game.Do("call " + TestGame.MapCanvas + " UIManager.ShowInterstitialAds"));

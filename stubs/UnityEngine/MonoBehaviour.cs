@@ -1,5 +1,5 @@
 // Stand-in for Unity's MonoBehaviour (Unity can't be had here): the base of the game's scripts, with
-// coroutines, Invoke and print. The engine (EngineHost) sends it its messages by name.
+// coroutines, Invoke, CancelInvoke and print. The engine (EngineHost) sends it its messages by name.
 using System.Collections;
 
 namespace UnityEngine
@@ -15,6 +15,8 @@ namespace UnityEngine
 		public static void print(object message) => Debug.Log(message);
 
 		public void Invoke(string methodName, float time) => EngineHost.invokes.Add((this, methodName, EngineHost.now + time));
+
+		public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName);
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
