@@ -14,6 +14,9 @@ public class PostersDownloadHandler : MonoBehaviour {
 
 	public Dictionary<string,Sprite> postersSpriteDict = new Dictionary<string, Sprite>();
 
+	// The poster server's "user:password" for basic auth, set by the scene.
+	public string postersCredentials;
+
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
@@ -37,7 +40,7 @@ public class PostersDownloadHandler : MonoBehaviour {
 		
 		Dictionary<string, string> headers = form.headers;
 		byte[] rawData = form.data;
-		headers["Authorization"] = "Basic " + System.Convert.ToBase64String(Encoding.ASCII.GetBytes("API_USER:API_PASSWORD"));
+		headers["Authorization"] = "Basic " + System.Convert.ToBase64String(Encoding.ASCII.GetBytes(postersCredentials));
 		
 		WWW www = new WWW("http://posters.example/get_object_list/6/32/38", rawData, headers);
 

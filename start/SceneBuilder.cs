@@ -104,7 +104,7 @@ public sealed class SceneBuilder
 		Obj("FileManager", null).AddComponent<FileManager>();
 		Obj("ServerSideManager", null).AddComponent<ServerSideManager>().serverURL = ServerUrl;
 		Obj("LevelManager", null).AddComponent<LevelManager>();
-		Obj("PostersDownloadHandler", null).AddComponent<PostersDownloadHandler>();
+		Obj("PostersDownloadHandler", null).AddComponent<PostersDownloadHandler>().postersCredentials = "API_USER:API_PASSWORD";
 		Obj("SoomlaManager", null).AddComponent<SoomlaManager>();
 		Obj("VideoAdsManager", null).AddComponent<VideoAdsManager>();
 		Obj("AdMobManager", null).AddComponent<AdmobManager>();
