@@ -64,7 +64,7 @@ public class ConnectorItem : MonoBehaviour
     /// 0 is a plain tile. Creating 1 or 2 scores 40, 3 scores 120, 4 scores 400, and 5 scores 120
     /// with the shared sprite RenterixIcons/31. Tiles with 5 never count as IsFreeToMatch.
     /// </summary>
-    public int specialType = 0;
+    public int specialType = (int)SpecialTilesType.NONE;
     /// <summary>
     /// Pending special type. Only emptyCell's unlocked branch moves it into specialType and then
     /// resets it to 0.
@@ -73,7 +73,7 @@ public class ConnectorItem : MonoBehaviour
     public bool noAddScore;
 
     public bool explode = false;
-    public int explodeLevel = 0;
+    public int explodeLevel = (int)ExplodeLevel.LEVELZERO;
     public bool explodeLater = false;
     public int matchNo = 0;
     public DROPMODE dropMode;
@@ -120,7 +120,7 @@ public class ConnectorItem : MonoBehaviour
         int num = (int)cell.cellType;
 
         // Only plain tiles get their base sprite back; a special keeps its own sprite.
-        if(0 == specialType)
+        if((int)SpecialTilesType.NONE == specialType)
         {
             string path = "RenterixIcons/"+num;
             Sprite tmpSprite = Resources.Load(path, typeof(Sprite)) as Sprite;
@@ -154,11 +154,11 @@ public class ConnectorItem : MonoBehaviour
 			isLocked = false;
             GameControll.instance.updateGameScore (100L);
 
-			if(specialType!=0)
+			if(specialType!=(int)SpecialTilesType.NONE)
 			{
 				isSpecial = true;
 				string path;
-				if(specialType == 5){
+				if(specialType == (int)SpecialTilesType.SPECIALCROSS){
                     path = "RenterixIcons/31";
                     GameControll.instance.updateGameScore(120);
                     if (string.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
@@ -168,7 +168,7 @@ public class ConnectorItem : MonoBehaviour
                     }
 				}else{
 					path="RenterixIcons/"+(int)cell.cellType+"_"+specialType;
-					if(specialType==1 || specialType == 2){
+					if(specialType==(int)SpecialTilesType.STRIPEDHORIZONTAL || specialType == (int)SpecialTilesType.STRIPEDVERTICAL){
                         if (string.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
                         {
                             audioSource.clip = GameControll.instance.GetComponent<GamePlaySounds>().match4CreationSoundClip;
@@ -176,7 +176,7 @@ public class ConnectorItem : MonoBehaviour
                         }
                         GameControll.instance.updateGameScore(40);
 					}else
-						if(specialType==3){
+						if(specialType==(int)SpecialTilesType.CHOCOLATE){
                             if (string.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
                             {
                                 audioSource.clip = GameControll.instance.GetComponent<GamePlaySounds>().matchLCreationClip;
@@ -184,7 +184,7 @@ public class ConnectorItem : MonoBehaviour
                             }
                             GameControll.instance.updateGameScore(120);
                         }else
-						if(specialType==4)
+						if(specialType==(int)SpecialTilesType.FIVE_1)
 						{
                             if (string.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
                             {
@@ -213,12 +213,12 @@ public class ConnectorItem : MonoBehaviour
 			}
 			
 			// A plain tile is removed; a special tile stays with its new sprite and score.
-			if(specialType==0){
+			if(specialType==(int)SpecialTilesType.NONE){
 				FnDestroy(false);
 			}else{
 				isSpecial = true;
 				string path;
-				if(specialType == 5){
+				if(specialType == (int)SpecialTilesType.SPECIALCROSS){
 					path = "RenterixIcons/31";
                     GameControll.instance.updateGameScore(120);
                     if (string.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
@@ -228,7 +228,7 @@ public class ConnectorItem : MonoBehaviour
                     }
 				}else{
 					path="RenterixIcons/"+(int)cell.cellType+"_"+specialType;
-					if(specialType==1 || specialType == 2){
+					if(specialType==(int)SpecialTilesType.STRIPEDHORIZONTAL || specialType == (int)SpecialTilesType.STRIPEDVERTICAL){
                         if (string.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
                         {
                             audioSource.clip = GameControll.instance.GetComponent<GamePlaySounds>().match4CreationSoundClip;
@@ -236,7 +236,7 @@ public class ConnectorItem : MonoBehaviour
                         }
                         GameControll.instance.updateGameScore(40);
 					}else
-						if(specialType==3){
+						if(specialType==(int)SpecialTilesType.CHOCOLATE){
                             if (string.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
                             {
                                 audioSource.clip = GameControll.instance.GetComponent<GamePlaySounds>().matchLCreationClip;
@@ -244,7 +244,7 @@ public class ConnectorItem : MonoBehaviour
                             }
                             GameControll.instance.updateGameScore(120);
                         }else
-						if(specialType==4)
+						if(specialType==(int)SpecialTilesType.FIVE_1)
 						{
                             if (string.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
                             {
@@ -305,10 +305,10 @@ public class ConnectorItem : MonoBehaviour
 		cell.cellType = CellData.TileTypes.Empty;
         spriteRenderer.sprite = null;
 		isSpecial = false;
-		specialType=0;
+		specialType=(int)SpecialTilesType.NONE;
 		isDouble = 0;
 		explode = false;
-		explodeLevel = 0;
+		explodeLevel = (int)ExplodeLevel.LEVELZERO;
         noAddScore = false;
 
         if (point.y == 0)
@@ -320,7 +320,7 @@ public class ConnectorItem : MonoBehaviour
 	public void minonChange()
 	{
 		cell.cellType = CellData.TileTypes.block;
-		specialType=0;
+		specialType=(int)SpecialTilesType.NONE;
 		isDouble = 0;
 		isSpecial = false;		
 		SpriteRenderer t = GetComponentInChildren<SpriteRenderer>();
@@ -581,7 +581,7 @@ public class ConnectorItem : MonoBehaviour
     {
         get
         {
-            if (!isLocked && !cell.hasBlock && cell.isJewel && specialType != 5 && !cell.IsEmpty)
+            if (!isLocked && !cell.hasBlock && cell.isJewel && specialType != (int)SpecialTilesType.SPECIALCROSS && !cell.IsEmpty)
             {
                 return true;
             }

@@ -290,18 +290,18 @@ public partial class GameControll : MonoBehaviour
 				}
 			case (int)ConnectorItem.SpecialTilesType.FIVE_1:
 				{
-					var num = (int)p.cell.cellType;
+					var ownType = (int)p.cell.cellType;
 
-					// Random.Range on ints excludes the upper bound, so rand is in 1..5. If it
+					// Random.Range on ints excludes the upper bound, so targetType is in 1..5. If it
 					// hits the tile's own colour, it moves to the colour below, or above when the
-					// tile is colour 1. For example, num 3 gives 2 and num 1 gives 2.
-					var rand = UnityEngine.Random.Range(1, 6);
-					if (rand == num)
+					// tile is colour 1. For example, ownType 3 gives 2 and ownType 1 gives 2.
+					var targetType = UnityEngine.Random.Range(1, 6);
+					if (targetType == ownType)
 					{
-						if (num - 1 >= 1)
-							rand = num - 1;
+						if (ownType - 1 >= 1)
+							targetType = ownType - 1;
 						else
-							rand = num + 1;
+							targetType = ownType + 1;
 					}
 
 					updateGameScore(980);
@@ -314,36 +314,36 @@ public partial class GameControll : MonoBehaviour
 
 					// The tiles are gathered first so the dust effects are spawned only after
 					// every target has been repainted.
-					System.Collections.ArrayList templist = new System.Collections.ArrayList();
+					System.Collections.ArrayList repaintedTiles = new System.Collections.ArrayList();
 
 					foreach (ConnectorItem tile in tilesArr)
 					{
-						// Every tile of colour rand, except cross tiles, is repainted with this
-						// tile's colour (num) and a matching sprite before its Destroy animation.
+						// Every tile of colour targetType, except cross tiles, is repainted with this
+						// tile's colour (ownType) and a matching sprite before its Destroy animation.
 						// Specials keep their special suffix in the sprite path.
-						if (((int)tile.cell.cellType == rand) && (tile.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS))
+						if (((int)tile.cell.cellType == targetType) && (tile.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS))
 						{
 							string selectedImage = string.Empty;
 							if (tile.specialType != (int)ConnectorItem.SpecialTilesType.NONE)
-								selectedImage = "AliIcons/" + num + "_" + tile.specialType;
+								selectedImage = "AliIcons/" + ownType + "_" + tile.specialType;
 							else
-								selectedImage = "AliIcons/" + num;
+								selectedImage = "AliIcons/" + ownType;
 
 							Sprite spr = Resources.Load(selectedImage, typeof(Sprite)) as Sprite;
 							tile.GetComponentInChildren<SpriteRenderer>().sprite = spr;
-							tile.cell.cellType = (CellData.TileTypes)num;
+							tile.cell.cellType = (CellData.TileTypes)ownType;
 
 							tile.GetComponentInChildren<Animator>().SetTrigger("Destroy");
-							templist.Add(tile);
+							repaintedTiles.Add(tile);
 						}
 					}
 
 					p.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
 					p.isSpecial = false;
 
-					foreach (ConnectorItem tile in templist)
+					foreach (ConnectorItem tile in repaintedTiles)
 					{
-						g = Instantiate(animElement) as GameObject;
+						g = Instantiate(animElement);
 						g.transform.parent = tile.transform;
 						g.transform.localPosition = new Vector3(0, 0, -0.5f);
 						g.transform.localScale = Vector3.one;
@@ -367,7 +367,7 @@ public partial class GameControll : MonoBehaviour
 						// The cross picks any colour in 1..5 and does not exclude its own. Cross
 						// tiles and this tile, reset just above, are skipped by the colour test,
 						// so it is not cleared twice.
-						var num = UnityEngine.Random.Range(1, 6);
+						var targetType = UnityEngine.Random.Range(1, 6);
 						if (String.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
 						{
 							p.audioSource.clip = instance.GetComponent<GamePlaySounds>().match5spV6spSoundClip;
@@ -379,7 +379,7 @@ public partial class GameControll : MonoBehaviour
 						// chains.
 						foreach (ConnectorItem tile in tilesArr)
 						{
-							if (((int)tile.cell.cellType == num) && (tile.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS) && tile != p)
+							if (((int)tile.cell.cellType == targetType) && (tile.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS) && tile != p)
 							{
 								tile.GetComponentInChildren<Animator>().SetTrigger("Destroy");
 							}
@@ -390,7 +390,7 @@ public partial class GameControll : MonoBehaviour
 							for (int j = 0; j < 7; j++)
 							{
 								ConnectorItem tile = tilesArr[i, j];
-								if (((int)tile.cell.cellType == num) && (tile.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS) && tile != p)
+								if (((int)tile.cell.cellType == targetType) && (tile.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS) && tile != p)
 								{
 									if (tile.isSpecial)
 									{
@@ -814,39 +814,39 @@ public partial class GameControll : MonoBehaviour
 		{
 			shuffcount++;
 			// Only unlocked jewels take part. Locked tiles and non-jewel cells keep their places.
-			var l1 = new List<ConnectorItem>();
-			var p1 = new List<CellPoint>();
+			var freeItems = new List<ConnectorItem>();
+			var freePoints = new List<CellPoint>();
 			foreach (ConnectorItem item in tilesArr)
 			{
 				if (item.cell.isJewel && !item.isLocked)
 				{
-					l1.Add(item);
-					p1.Add(item.point);
+					freeItems.Add(item);
+					freePoints.Add(item.point);
 				}
 			}
-			foreach (ConnectorItem item in l1)
+			foreach (ConnectorItem item in freeItems)
 			{
-				if (p1.Contains(item.point))
+				if (freePoints.Contains(item.point))
 				{
-					int rand = UnityEngine.Random.Range(0, p1.Count);
-					var item1 = FindTileAt(p1[rand]);
-					var p2 = item.point;
-					var p3 = item1.point;
+					int rand = UnityEngine.Random.Range(0, freePoints.Count);
+					var partner = FindTileAt(freePoints[rand]);
+					var itemPoint = item.point;
+					var partnerPoint = partner.point;
 					// cells, tilesArr and the two points are swapped together so the grid data,
 					// the tile array and each tile's own point stay in step.
-					var cell = cells[p2.x, p2.y];
-					cells[p2.x, p2.y] = cells[p3.x, p3.y];
-					cells[p3.x, p3.y] = cell;
-					var tile = tilesArr[p2.x, p2.y];
-					tilesArr[p2.x, p2.y] = tilesArr[p3.x, p3.y];
-					tilesArr[p3.x, p3.y] = tile;
-					item.point = p3;
-					item1.point = p2;
-					// Both the partner's slot and this item's old slot (now item1.point) are
+					var cell = cells[itemPoint.x, itemPoint.y];
+					cells[itemPoint.x, itemPoint.y] = cells[partnerPoint.x, partnerPoint.y];
+					cells[partnerPoint.x, partnerPoint.y] = cell;
+					var tile = tilesArr[itemPoint.x, itemPoint.y];
+					tilesArr[itemPoint.x, itemPoint.y] = tilesArr[partnerPoint.x, partnerPoint.y];
+					tilesArr[partnerPoint.x, partnerPoint.y] = tile;
+					item.point = partnerPoint;
+					partner.point = itemPoint;
+					// Both the partner's slot and this item's old slot (now partner.point) are
 					// removed, so each position takes part in at most one swap per pass. If a tile
 					// draws its own slot, nothing moves.
-					p1.RemoveAt(rand);
-					p1.Remove(item1.point);
+					freePoints.RemoveAt(rand);
+					freePoints.Remove(partner.point);
 				}
 			}
 			yield return new WaitForSeconds(0.2f);
@@ -860,7 +860,7 @@ public partial class GameControll : MonoBehaviour
 		{
 			// Grid layout with a spacing of 0.88 centred on the parent, with y pointing down.
 			// Column 0 sits at -2.64 and column 6 at +2.64, and row 0 sits at +2.64.
-			TweenParms parms = new TweenParms().Prop("localPosition", new Vector3(-2.64f + (tile.point.x) * (0.88f), 2.64f + (tile.point.y) * (-0.88f), 0));
+			TweenParms parms = new TweenParms().Prop("localPosition", new Vector3(-2.64f + (tile.point.x) * cellWidth, 2.64f + (tile.point.y) * -cellHeight, 0));
 			HOTween.To(tile.transform, 0.2f, parms);
 		}
 

@@ -10,13 +10,13 @@ public partial class GameControll : MonoBehaviour {
 	IEnumerator fnDestroyMatches (List<ConnectorItem> match,int keyval) {
 		// A zero-second wait still defers the rest of the work by one yield.
 		yield return new WaitForSeconds (0f);
-		int sn = -1;
+		int newSpecialType = -1;
 		bool special = false;
 		int [] newPos =  new int[3];
 		if (specialIndexDict.ContainsKey (keyval)) {
 			newPos = specialIndexDict[keyval];
 			special = true;
-			sn = newPos[2];
+			newSpecialType = newPos[2];
 		}
 		// The match sound plays only for exact three-runs. Sound counts as on when the preference
 		// is unset or equals "true".
@@ -27,25 +27,25 @@ public partial class GameControll : MonoBehaviour {
 			}
 		}
 		if (special) {
-			bool ok = false;
+			bool specialPlaced = false;
 			// The special type goes to the recorded cell if that cell is not already special.
 			// Otherwise it goes to the first non-special cell in the match. If every cell is
 			// special, the recorded cell gets isDouble instead.
 			if (!tilesArr[newPos[0],newPos[1]].isSpecial) {
-				tilesArr[newPos[0],newPos[1]].specialType = sn;
-				ok = true;
+				tilesArr[newPos[0],newPos[1]].specialType = newSpecialType;
+				specialPlaced = true;
 			}
 			else {
 				foreach (ConnectorItem item in match) {
 					if (!item.isSpecial) {
-						item.specialType = sn;
-						ok = true;
+						item.specialType = newSpecialType;
+						specialPlaced = true;
 						break;
 					}
 				}
 			}
-			if (!ok) {
-				tilesArr[newPos[0],newPos[1]].isDouble = sn;
+			if (!specialPlaced) {
+				tilesArr[newPos[0],newPos[1]].isDouble = newSpecialType;
 			}
 		}
 		foreach (ConnectorItem item in match) {
@@ -62,23 +62,23 @@ public partial class GameControll : MonoBehaviour {
 	}
 	/// <summary>
 	/// Picks the cell for a new special piece. It prefers a cell at point1 or point2 and otherwise
-	/// picks a random cell. The list must not be empty, or list[x] throws.
+	/// picks a random cell. The list must not be empty, or list[randomIndex] throws.
 	/// </summary>
 	void FnSetSpecialIndex (List<ConnectorItem> list) {
-		bool fal = true;
-		foreach (ConnectorItem i in list) {
-			if (i.point.Equals (point1)||i.point.Equals (point2)) {
-			spIndex [0] = i.point.x;
-			spIndex [1] = i.point.y;
-			fal = false;
+		bool pickRandom = true;
+		foreach (ConnectorItem item in list) {
+			if (item.point.Equals (point1)||item.point.Equals (point2)) {
+			spIndex [0] = item.point.x;
+			spIndex [1] = item.point.y;
+			pickRandom = false;
 			break;
 		}
 		}
-		if (fal) {
-			int x = Random.Range (0, list.Count);
-			ConnectorItem i = list [x];
-			spIndex [0] = i.point.x;
-			spIndex [1] = i.point.y;
+		if (pickRandom) {
+			int randomIndex = Random.Range (0, list.Count);
+			ConnectorItem item = list [randomIndex];
+			spIndex [0] = item.point.x;
+			spIndex [1] = item.point.y;
 		}
 	}
 	/// <summary>
@@ -112,7 +112,7 @@ public partial class GameControll : MonoBehaviour {
 			for (int k = 0; k < 7; k++) {
 				// In the horizontal pass, a used cell is skipped only when it is also specialType
 				// 5. The vertical pass skips any cell whose matchNo is non-zero.
-				if (precedingItem.cell.IsEmpty||precedingItem.cell.hasBlock||(precedingItem.matchNo!=0 && precedingItem.specialType==5)) {
+				if (precedingItem.cell.IsEmpty||precedingItem.cell.hasBlock||(precedingItem.matchNo!=0 && precedingItem.specialType==(int)ConnectorItem.SpecialTilesType.SPECIALCROSS)) {
 					continousCount=0;
 					if (k + 1 < 7) {
 						startIndex = k + 1;
@@ -125,10 +125,10 @@ public partial class GameControll : MonoBehaviour {
 				if(k-1>=0 && tilesArr[i,k-1]!=null){
 					isLine = checkIfLineExistBetweentwoCells(item,tilesArr[i,k-1]);
 				}
-				if (item.cell.isJewel && item.cell.cellType.Equals (precedingItem.cell.cellType) && !isLine && item.specialType!=5 && item.matchNo == 0) {
+				if (item.cell.isJewel && item.cell.cellType.Equals (precedingItem.cell.cellType) && !isLine && item.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && item.matchNo == 0) {
 					continousCount++;
 				} else {
-					if(item.matchNo!=0 || item.cell.hasBlock || item.cell.IsEmpty || item.specialType==5){
+					if(item.matchNo!=0 || item.cell.hasBlock || item.cell.IsEmpty || item.specialType==(int)ConnectorItem.SpecialTilesType.SPECIALCROSS){
 						continousCount = 0;
 						if(k+1<7){
 							startIndex = k+1;
@@ -151,8 +151,8 @@ public partial class GameControll : MonoBehaviour {
 						
 						pair.Add (thisItem);
 					}
-					bool flag = false;
-					bool flag1 = false;
+					bool isPreviousAdded = false;
+					bool isNextAdded = false;
 					switch (continousCount) {
 					case 4:
 						FnSetSpecialIndex (pair);
@@ -168,22 +168,22 @@ public partial class GameControll : MonoBehaviour {
 						if (middleItem.point.x + 1 < 7) {
 							ConnectorItem nextItem = tilesArr [middleItem.point.x + 1, middleItem.point.y];
 							bool isLineExist = checkIfLineExistBetweentwoCells (middleItem, nextItem);
-							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && nextItem.specialType!=5 && nextItem.matchNo == 0) {
+							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && nextItem.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && nextItem.matchNo == 0) {
 								nextItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (nextItem);
-								flag1=true;
+								isNextAdded=true;
 							}
 						}
 						if (middleItem.point.x - 1 >= 0) {
 							ConnectorItem previousItem = tilesArr [middleItem.point.x - 1, middleItem.point.y];
 							bool isLineExist = checkIfLineExistBetweentwoCells (middleItem, previousItem);
-							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && previousItem.specialType!=5 && previousItem.matchNo == 0) {
+							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && previousItem.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && previousItem.matchNo == 0) {
 								previousItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (previousItem);
-								flag = true;
+								isPreviousAdded = true;
 							}
 						}
-						if (flag || flag1) {
+						if (isPreviousAdded || isNextAdded) {
 							spIndex[2]=4;
 							
 							continousCount = 0;
@@ -206,22 +206,22 @@ public partial class GameControll : MonoBehaviour {
 						if (middleItem.point.x + 1 < 7) {
 							ConnectorItem nextItem = tilesArr [middleItem.point.x + 1, middleItem.point.y];
 							bool isLineExist = checkIfLineExistBetweentwoCells (middleItem, nextItem);
-							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist &&nextItem.specialType!=5 && nextItem.matchNo == 0) {
+							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist &&nextItem.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && nextItem.matchNo == 0) {
 								nextItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (nextItem);
-								flag1=true;
+								isNextAdded=true;
 							}
 						}
 						if (middleItem.point.x - 1 >= 0) {
 							ConnectorItem previousItem = tilesArr [middleItem.point.x - 1, middleItem.point.y];
 							bool isLineExist = checkIfLineExistBetweentwoCells (middleItem, previousItem);
-							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist &&previousItem.specialType!=5 && previousItem.matchNo == 0) {
+							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist &&previousItem.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && previousItem.matchNo == 0) {
 								previousItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (previousItem);
-								flag = true;
+								isPreviousAdded = true;
 							}
 						}
-						if (flag || flag1) {
+						if (isPreviousAdded || isNextAdded) {
 							// For a six-run with a cross piece, the first cell is dropped so the
 							// kept shape stays centred on the middle. Example: cells 0 to 5 with
 							// the middle at index 3 keep cells 1 to 5 plus the side cells.
@@ -248,22 +248,22 @@ public partial class GameControll : MonoBehaviour {
 						if (middleItem.point.x + 1 < 7) {
 							ConnectorItem nextItem = tilesArr [middleItem.point.x + 1, middleItem.point.y];
 							bool isLineExist = checkIfLineExistBetweentwoCells (middleItem, nextItem);
-							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist&&nextItem.specialType!=5 && nextItem.matchNo == 0) {
+							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist&&nextItem.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && nextItem.matchNo == 0) {
 								nextItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (nextItem);
-								flag1=true;
+								isNextAdded=true;
 							}
 						}
 						if (middleItem.point.x - 1 >= 0) {
 							ConnectorItem previousItem = tilesArr [middleItem.point.x - 1, middleItem.point.y];
 							bool isLineExist = checkIfLineExistBetweentwoCells (middleItem, previousItem);
-							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && previousItem.specialType!=5 && previousItem.matchNo == 0) {
+							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && previousItem.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && previousItem.matchNo == 0) {
 								previousItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (previousItem);
-								flag = true;
+								isPreviousAdded = true;
 							}
 						}
-						if (flag || flag1) {
+						if (isPreviousAdded || isNextAdded) {
 							// A seven-run drops its first two cells for the same reason. Its
 							// middle sits at index 4.
 							pair [0].tag = ItemState.NO_MATCH.ToString ();
@@ -299,23 +299,23 @@ public partial class GameControll : MonoBehaviour {
 					// that reaches the last cell of a line is therefore committed on a later step,
 					// because pair is not reset between lines.
 					if (pair.Count > 2) {
-						bool fall = false;
-						bool fal = false;
+						bool hasOtherLevel = false;
+						bool hasLevelOne = false;
 						foreach (ConnectorItem item1 in pair) {
-							if (item1.explodeLevel != 1) {
-								fall = true;
+							if (item1.explodeLevel != (int)ConnectorItem.ExplodeLevel.LEVELONE) {
+								hasOtherLevel = true;
 							}
 							else {
-								fal = true;
+								hasLevelOne = true;
 							}
 						}
 						// A run is kept only if at least one cell has explodeLevel other than 1.
 						// It gets a special index only if no cell has explodeLevel 1 and it has
 						// four or more cells.
-						if (fall) {
+						if (hasOtherLevel) {
 							keyVal++;
 							Pairs.Add (keyVal, pair);
-							if (pair.Count > 3 && !fal) {
+							if (pair.Count > 3 && !hasLevelOne) {
 								specialIndexDict.Add (keyVal, spIndex);
 							}
 						}
@@ -337,7 +337,7 @@ public partial class GameControll : MonoBehaviour {
 			startIndex = 0;
 			ConnectorItem precedingItem = tilesArr [startIndex, i];
 			for (int k = 0; k < 7; k++) {
-				if (precedingItem.cell.IsEmpty||precedingItem.cell.hasBlock||precedingItem.matchNo!=0 || precedingItem.specialType==5) {
+				if (precedingItem.cell.IsEmpty||precedingItem.cell.hasBlock||precedingItem.matchNo!=0 || precedingItem.specialType==(int)ConnectorItem.SpecialTilesType.SPECIALCROSS) {
 					continousCount=0;
 					if (k + 1 < 7) {
 						startIndex = k + 1;
@@ -350,10 +350,10 @@ public partial class GameControll : MonoBehaviour {
 				if(k-1>=0 && tilesArr[k-1,i]!=null){
 					isLine = checkIfLineExistBetweentwoCells (item,tilesArr[k-1,i]);
 				}
-				if (item.cell.isJewel && item.cell.cellType.Equals (precedingItem.cell.cellType) && !isLine && item.specialType!=5 && item.matchNo == 0) {
+				if (item.cell.isJewel && item.cell.cellType.Equals (precedingItem.cell.cellType) && !isLine && item.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && item.matchNo == 0) {
 					continousCount++;
 				} else {
-					if(item.matchNo!=0 || item.cell.hasBlock || item.cell.IsEmpty || item.specialType==5){
+					if(item.matchNo!=0 || item.cell.hasBlock || item.cell.IsEmpty || item.specialType==(int)ConnectorItem.SpecialTilesType.SPECIALCROSS){
 						continousCount = 0;
 						if(k+1<7){
 							startIndex = k+1;
@@ -383,8 +383,8 @@ public partial class GameControll : MonoBehaviour {
 						pair.Add (thisItem);
 					}
 
-					bool flag=false;
-					bool flag1=false;
+					bool isPreviousAdded=false;
+					bool isNextAdded=false;
 					switch (continousCount) {
 					case 3:
 						break;
@@ -397,22 +397,22 @@ public partial class GameControll : MonoBehaviour {
 						if (middleItem.point.y + 1 < 7) {
 							ConnectorItem nextItem = tilesArr [middleItem.point.x, middleItem.point.y + 1];
 							bool isLineExist = checkIfLineExistBetweentwoCells (middleItem, nextItem);
-							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && nextItem.specialType!=5 && nextItem.matchNo == 0) {
+							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && nextItem.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && nextItem.matchNo == 0) {
 								nextItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (nextItem);
-								flag1 =true;
+								isNextAdded =true;
 							}
 						}
 						if (middleItem.point.y - 1 >= 0) {
 							ConnectorItem previousItem = tilesArr [middleItem.point.x, middleItem.point.y - 1];
 							bool isLineExist = checkIfLineExistBetweentwoCells (middleItem, previousItem);
-							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && previousItem.specialType!=5 && previousItem.matchNo == 0) {
+							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && previousItem.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && previousItem.matchNo == 0) {
 								previousItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (previousItem);
-								flag =true;
+								isPreviousAdded =true;
 							}
 						}
-						if (flag || flag1) {
+						if (isPreviousAdded || isNextAdded) {
 							spIndex[2]=4;
 
 							continousCount = 0;
@@ -433,22 +433,22 @@ public partial class GameControll : MonoBehaviour {
 						if (middleItem.point.y + 1 < 7) {
 							ConnectorItem nextItem = tilesArr [middleItem.point.x, middleItem.point.y + 1];
 							bool isLineExist = checkIfLineExistBetweentwoCells (middleItem, nextItem);
-							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && nextItem.specialType!=5 && nextItem.matchNo == 0) {
+							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && nextItem.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && nextItem.matchNo == 0) {
 								nextItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (nextItem);
-								flag1 =true;
+								isNextAdded =true;
 							}
 						}
 						if (middleItem.point.y - 1 >= 0) {
 							ConnectorItem previousItem = tilesArr [middleItem.point.x, middleItem.point.y - 1];
 							bool isLineExist = checkIfLineExistBetweentwoCells (middleItem, previousItem);
-							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && previousItem.specialType!=5 && previousItem.matchNo == 0) {
+							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && previousItem.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && previousItem.matchNo == 0) {
 								previousItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (previousItem);
-								flag =true;
+								isPreviousAdded =true;
 							}
 						}
-						if (flag || flag1) {
+						if (isPreviousAdded || isNextAdded) {
 							pair [0].tag = ItemState.NO_MATCH.ToString ();
 							pair [0].matchNo=0;
 							pair.RemoveAt (0);
@@ -473,23 +473,23 @@ public partial class GameControll : MonoBehaviour {
 						if (middleItem.point.y + 1 < 7) {
 							ConnectorItem nextItem = tilesArr [middleItem.point.x, middleItem.point.y + 1];
 							bool isLineExist = checkIfLineExistBetweentwoCells (middleItem, nextItem);
-							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && nextItem.specialType!=5 && nextItem.matchNo == 0) {
+							if (nextItem.cell.isJewel && nextItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && nextItem.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && nextItem.matchNo == 0) {
 								nextItem.tag = ItemState.ONE_MATCH.ToString ();
 
 								pair.Add (nextItem);
-								flag1 =true;
+								isNextAdded =true;
 							}
 						}
 						if (middleItem.point.y - 1 >= 0) {
 							ConnectorItem previousItem = tilesArr [middleItem.point.x, middleItem.point.y - 1];
 							bool isLineExist = checkIfLineExistBetweentwoCells (middleItem, previousItem);
-							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && previousItem.specialType!=5 && previousItem.matchNo == 0) {
+							if (previousItem.cell.isJewel && previousItem.cell.cellType.Equals (middleItem.cell.cellType) && !isLineExist && previousItem.specialType!=(int)ConnectorItem.SpecialTilesType.SPECIALCROSS && previousItem.matchNo == 0) {
 								previousItem.tag = ItemState.ONE_MATCH.ToString ();
 								pair.Add (previousItem);
-								flag =true;
+								isPreviousAdded =true;
 							}
 						}
-						if (flag || flag1) {
+						if (isPreviousAdded || isNextAdded) {
 							pair [0].tag = ItemState.NO_MATCH.ToString ();
 							pair [0].matchNo=0;
 							pair.RemoveAt (0);
@@ -514,20 +514,20 @@ public partial class GameControll : MonoBehaviour {
 					
 				} else {
 					if (pair.Count > 2) {
-						bool fall = false;
-						bool falsr = false;
+						bool hasOtherLevel = false;
+						bool hasLevelOne = false;
 						foreach (ConnectorItem item1 in pair) {
-							if (item1.explodeLevel != 1) {
-								fall = true;
+							if (item1.explodeLevel != (int)ConnectorItem.ExplodeLevel.LEVELONE) {
+								hasOtherLevel = true;
 							}
 							else {
-								falsr = true;
+								hasLevelOne = true;
 							}
 						}
-						if (fall) {
+						if (hasOtherLevel) {
 							keyVal++;
 							Pairs.Add (keyVal, pair);
-							if (pair.Count > 3 && !falsr) {
+							if (pair.Count > 3 && !hasLevelOne) {
 								specialIndexDict.Add (keyVal, spIndex);
 							}
 						}
@@ -541,20 +541,20 @@ public partial class GameControll : MonoBehaviour {
 		// Commits the run still pending after the last vertical line, which has no later step to
 		// trigger the commit above.
 		if (pair.Count > 2) {
-			bool fall = false;
-			bool fal = false;
+			bool hasOtherLevel = false;
+			bool hasLevelOne = false;
 			foreach (ConnectorItem item1 in pair) {
-				if (item1.explodeLevel != 1) {
-					fall = true;
+				if (item1.explodeLevel != (int)ConnectorItem.ExplodeLevel.LEVELONE) {
+					hasOtherLevel = true;
 				}
 				else {
-					fal = true;
+					hasLevelOne = true;
 				}
 			}
-			if (fall) {
+			if (hasOtherLevel) {
 				keyVal++;
 				Pairs.Add (keyVal, pair);
-				if (pair.Count > 3 && !fal) {
+				if (pair.Count > 3 && !hasLevelOne) {
 					specialIndexDict.Add (keyVal, spIndex);
 				}
 			}
@@ -608,15 +608,15 @@ public partial class GameControll : MonoBehaviour {
 						continue;
 					}
 				int duplicateCount = 0;
-				List<ConnectorItem> temp = val[l];
-				foreach (ConnectorItem item in temp) {
+				List<ConnectorItem> run = val[l];
+				foreach (ConnectorItem item in run) {
 					if(item.matchNo != 0){
 						duplicateCount++;
 					}
 				}
 				// A three-run that shares any used cell is dropped. Its tags are stepped down one
 				// level so that crossing checks stay consistent.
-				if(temp.Count == 3 && duplicateCount != 0){
+				if(run.Count == 3 && duplicateCount != 0){
 					foreach (ConnectorItem item in val[l]) {
 						if(item.CompareTag(ItemState.TWO_MATCH.ToString())){
 							item.tag = ItemState.ONE_MATCH.ToString();
@@ -629,7 +629,7 @@ public partial class GameControll : MonoBehaviour {
 					}
 					val[l].Clear();
 				}
-				if(temp.Count == 4){
+				if(run.Count == 4){
 					
 					// A four-run with exactly one used cell keeps three cells if that cell is at
 					// either end. Otherwise the whole run is dropped. Example: with cells a, b, c,
@@ -690,56 +690,55 @@ public partial class GameControll : MonoBehaviour {
 			Dictionary <int, List<ConnectorItem>> modifiedDictionary = new Dictionary<int, List<ConnectorItem>>();
 			Dictionary<int,int[]> modifiedSpecialIndex = new Dictionary<int, int[]>();
 			for (int m = 0; m < key1.Length; m++) {
-				List<ConnectorItem> vale = val[m];
-				if(vale.Count >4 || vale.Count == 0){
+				List<ConnectorItem> run = val[m];
+				if(run.Count >4 || run.Count == 0){
 					continue;
 				}
-				bool ok = false;
+				bool merged = false;
 				// Finds a later run that contains this run's TWO_MATCH cell and merges the two.
 				// Example: a horizontal run of 3 and a vertical run of 3 sharing a corner give 5
 				// cells stored under the earlier key.
-				foreach (ConnectorItem item in vale) {
+				foreach (ConnectorItem item in run) {
 					if( item.CompareTag(ItemState.TWO_MATCH.ToString())){
 						for (int m1 = m+1; m1 < key1.Length; m1++) {
 
-							List<ConnectorItem> vale1 = val[m1];
-							if(vale1.Count >4 || vale1.Count==0){
+							List<ConnectorItem> otherRun = val[m1];
+							if(otherRun.Count >4 || otherRun.Count==0){
 								continue;
 							}
-							if(vale1.Contains(item)){
+							if(otherRun.Contains(item)){
 
-								ok = true;
-								foreach (ConnectorItem item1 in vale) {
-									if(!vale1.Contains(item1)){
-										vale1.Add(item1);
+								merged = true;
+								foreach (ConnectorItem item1 in run) {
+									if(!otherRun.Contains(item1)){
+										otherRun.Add(item1);
 									}	
 								}
 								
-								// A copy is stored because val[m1] is cleared next, and vale1 is
+								// A copy is stored because val[m1] is cleared next, and otherRun is
 								// that same list.
-								List<ConnectorItem> tt = new List<ConnectorItem>();
-								foreach (ConnectorItem x in vale1) {
-									tt.Add(x);
+								List<ConnectorItem> mergedCopy = new List<ConnectorItem>();
+								foreach (ConnectorItem x in otherRun) {
+									mergedCopy.Add(x);
 								}
-									modifiedDictionary.Add(key1[m],tt);
+									modifiedDictionary.Add(key1[m],mergedCopy);
 								// The special piece for a merged shape goes at the crossing cell
 								// with type 3.
-								int[] p = new int[]{item.point.x,item.point.y,3};
-								modifiedSpecialIndex.Add(key1[m],p);
-								val[m] = vale1;
+								modifiedSpecialIndex.Add(key1[m],new int[]{item.point.x,item.point.y,3});
+								val[m] = otherRun;
 								val[m1].Clear();
 							}
 							
 							// Each run merges with at most one other run.
-							if(ok){
+							if(merged){
 								break;
 								
 							}
 
 						}
 					}
-					if(ok){
-						ok = false;
+					if(merged){
+						merged = false;
 						break;
 					}
 				}
@@ -749,8 +748,7 @@ public partial class GameControll : MonoBehaviour {
 			Pairs.Clear ();
 			for (int m2 = 0; m2 < val.Length; m2++) {
 				if(modifiedDictionary.ContainsKey(key1[m2])){
-					List<ConnectorItem> g =modifiedDictionary[key1[m2]];
-					Pairs.Add(key1[m2],g);
+					Pairs.Add(key1[m2],modifiedDictionary[key1[m2]]);
 				}
 				else if(val[m2].Count >= 3){
 					Pairs.Add(key1[m2],val[m2]);

@@ -31,17 +31,17 @@ public partial class GameControll : MonoBehaviour
                 // Range with int bounds excludes the maximum, so type is 1 or 2.
                 int type = UnityEngine.Random.Range(1, 3);
 
-                ConnectorItem m = (ConnectorItem)jewelItems[j];
+                ConnectorItem jewel = (ConnectorItem)jewelItems[j];
                 // Each chosen jewel is removed from the pool, so no tile is picked twice.
                 jewelItems.RemoveAt(j);
                 // The sprite path is built from the tile type and the special type. Example: cell
                 // type 4 with special type 2 loads "AliIcons/4_2".
-                string mg = "AliIcons/" + (int)m.cell.cellType + "_" + type;
-                Sprite mdf = Resources.Load(mg, typeof(Sprite)) as Sprite;
-                m.GetComponentInChildren<SpriteRenderer>().sprite = mdf;
-                m.isSpecial = true;
-                m.specialType = type;
-                specials.Add(m);
+                string path = "AliIcons/" + (int)jewel.cell.cellType + "_" + type;
+                Sprite specialSprite = Resources.Load(path, typeof(Sprite)) as Sprite;
+                jewel.GetComponentInChildren<SpriteRenderer>().sprite = specialSprite;
+                jewel.isSpecial = true;
+                jewel.specialType = type;
+                specials.Add(jewel);
             }
             count--;
             movesText.text = "" + count;
@@ -136,7 +136,7 @@ public partial class GameControll : MonoBehaviour
             {
                 if (OnPowerUpSelectedEvent != null)
                 {
-                    OnPowerUpSelectedEvent(2, hammerActive);
+                    OnPowerUpSelectedEvent((int)Constants.PowerUpType.HAMMER, hammerActive);
                 }
                 yield break;
             }
@@ -151,7 +151,7 @@ public partial class GameControll : MonoBehaviour
                     CanTouchTheCell = true;
                     if (OnPowerUpSelectedEvent != null)
                     {
-                        OnPowerUpSelectedEvent(2, hammerActive);
+                        OnPowerUpSelectedEvent((int)Constants.PowerUpType.HAMMER, hammerActive);
                     }
                     yield break;
                 }
@@ -163,7 +163,7 @@ public partial class GameControll : MonoBehaviour
                 audioSource.Play();
             }
 
-            GameObject crack = Instantiate(animElement) as GameObject;
+            GameObject crack = Instantiate(animElement);
             crack.transform.parent = item.transform;
             crack.transform.localPosition = new Vector3(0, 0, -2.5f);
             crack.transform.localScale = Vector3.one;
@@ -179,42 +179,42 @@ public partial class GameControll : MonoBehaviour
             if (item.cell.hasBlock)
             {
                 BlockManager block = FindBlockAt(item.point);
-                int score = 0;
+                int multiplier = 0;
                 // The block's sprite name must parse as an integer, or int.Parse throws. Names 39
                 // or 26 score 100, 38 or 25 score 200, 37 or 24 score 300, and any other name
                 // scores 0.
-                int out1 = int.Parse(block.GetComponent<SpriteRenderer>().sprite.name);
-                if (out1 == 39)
+                int spriteNumber = int.Parse(block.GetComponent<SpriteRenderer>().sprite.name);
+                if (spriteNumber == 39)
                 {
-                    score = 1;
+                    multiplier = 1;
 
                 }
-                if (out1 == 38)
+                if (spriteNumber == 38)
                 {
-                    score = 2;
+                    multiplier = 2;
                 }
-                if (out1 == 37)
+                if (spriteNumber == 37)
                 {
-                    score = 3;
+                    multiplier = 3;
                 }
-                if (out1 == 26)
+                if (spriteNumber == 26)
                 {
-                    score = 1;
+                    multiplier = 1;
                 }
-                if (out1 == 25)
+                if (spriteNumber == 25)
                 {
-                    score = 2;
+                    multiplier = 2;
                 }
-                if (out1 == 24)
+                if (spriteNumber == 24)
                 {
-                    score = 3;
+                    multiplier = 3;
                 }
                 // A type 41 block always scores 100, whatever its sprite.
                 if (block.blockType == 41)
                 {
-                    score = 1;
+                    multiplier = 1;
                 }
-                updateGameScore(100 * score);
+                updateGameScore(100 * multiplier);
                 block.removeBlock();
             }
             else if (item.cell.cellType == CellData.TileTypes.bomb)
@@ -294,7 +294,7 @@ public partial class GameControll : MonoBehaviour
             }
             if (OnPowerUpSelectedEvent != null)
             {
-                OnPowerUpSelectedEvent(2, hammerActive);
+                OnPowerUpSelectedEvent((int)Constants.PowerUpType.HAMMER, hammerActive);
             }
             CanTouchTheCell = true;
             // Every block's gridType goes back to -1 once the power-up has finished.
@@ -365,16 +365,16 @@ public partial class GameControll : MonoBehaviour
         // At most one special and one obstacle, a block or a bomb, are chosen first. The rest, up
         // to six, are filled from plain tiles. The fill never takes a cell with a block, and each
         // candidate drawn leaves the list, so a board with fewer plain tiles ends the fill.
-        int norm = randomSix.Count;
-        while (norm < 6 && random.Count > 0)
+        int chosenCount = randomSix.Count;
+        while (chosenCount < 6 && random.Count > 0)
         {
-            int startCell = UnityEngine.Random.Range(0, random.Count);
-            ConnectorItem itm = (ConnectorItem)random[startCell];
-            random.RemoveAt(startCell);
+            int randomIndex = UnityEngine.Random.Range(0, random.Count);
+            ConnectorItem itm = (ConnectorItem)random[randomIndex];
+            random.RemoveAt(randomIndex);
             if (!randomSix.Contains(itm) && !itm.cell.hasBlock && !itm.cell.IsEmpty)
             {
                 randomSix.Add(itm);
-                norm++;
+                chosenCount++;
             }
         }
         if (string.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
@@ -384,7 +384,7 @@ public partial class GameControll : MonoBehaviour
         }
         foreach (ConnectorItem item in randomSix)
         {
-            GameObject glass = Instantiate(animElement) as GameObject;
+            GameObject glass = Instantiate(animElement);
             glass.transform.position = new Vector3(pos.x, pos.y, -2.5f);
             glass.transform.parent = item.transform;
             glass.transform.localScale = Vector3.one ;
@@ -474,7 +474,7 @@ public partial class GameControll : MonoBehaviour
         }
         if (OnPowerUpSelectedEvent != null)
         {
-            OnPowerUpSelectedEvent(1, false);
+            OnPowerUpSelectedEvent((int)Constants.PowerUpType.RANDOM, false);
         }
         CanTouchTheCell = true;
         foreach (BlockManager block in blockedCells)
@@ -500,7 +500,7 @@ public partial class GameControll : MonoBehaviour
                     CanTouchTheCell = true;
                     if (OnPowerUpSelectedEvent != null)
                     {
-                        OnPowerUpSelectedEvent(3, bombActive);
+                        OnPowerUpSelectedEvent((int)Constants.PowerUpType.BOMB, bombActive);
                     }
                     yield break;
                 }
@@ -513,7 +513,7 @@ public partial class GameControll : MonoBehaviour
             }
 
             bombEffectlist.Add(conItem);
-            GameObject anim = Instantiate(animElement) as GameObject;
+            GameObject anim = Instantiate(animElement);
             anim.transform.parent = conItem.transform;
             anim.transform.position = new Vector3(conItem.transform.position.x, conItem.transform.position.y, -1.5f);
             anim.transform.localScale = Vector3.one;
@@ -611,14 +611,14 @@ public partial class GameControll : MonoBehaviour
                     }
                     if (!ok && item.cell.hasBlock)
                     {
-                        BlockManager bList = FindBlockAt(item.point);
+                        BlockManager block = FindBlockAt(item.point);
                         // Blocks of type 20 or 43 inside the blast are left untouched. The
                         // continue also skips the clearing below.
-                        if (bList.blockType == 20 || bList.blockType == 43)
+                        if (block.blockType == 20 || block.blockType == 43)
                         {
                             continue;
                         }
-                        bList.updateLayer((int)Enditem.cell.cellType, Enditem);
+                        block.updateLayer((int)Enditem.cell.cellType, Enditem);
                         ok = true;
                     }
                     if (!ok)
@@ -653,7 +653,7 @@ public partial class GameControll : MonoBehaviour
             yield return StartCoroutine(CheckForDestroy());
             if (OnPowerUpSelectedEvent != null)
             {
-                OnPowerUpSelectedEvent(3, bombActive);
+                OnPowerUpSelectedEvent((int)Constants.PowerUpType.BOMB, bombActive);
             }
             // On level 1 the bomb is the last tutorial step, so the success popup is raised here.
             if (levelNo == 1)
@@ -687,12 +687,12 @@ public partial class GameControll : MonoBehaviour
     }
     private void spinnerRotation(CellPoint point)
     {
-        bool destroy = false;
+        bool spinBlocked = false;
         ConnectorItem localItem = FindTileAt(new CellPoint(point.x, point.y));
         // A spinner on the outer ring has no full ring of eight neighbours, so it never spins.
         if( (point.x-1) <0 || (point.y-1) <0 || (point.x+1)>= 7 || (point.y+1) >= 7)
         {
-            destroy = true;
+            spinBlocked = true;
         }
         else
         {
@@ -705,18 +705,18 @@ public partial class GameControll : MonoBehaviour
                     {
                         BlockManager block = FindBlockAt(new CellPoint(i, j));
                         // One neighbour with a block, an empty cell or a locked gem stops the
-                        // spin. The break only leaves the inner loop, but destroy stays true, so
+                        // spin. The break only leaves the inner loop, but spinBlocked stays true, so
                         // the result holds.
                         if (item.cell.hasBlock || item.cell.IsEmpty || block != null || (item.isLocked && item.gemLock != null))
                         {
-                            destroy = true;
+                            spinBlocked = true;
                             break;
                         }
                     }
                 }
             }
         }
-        if (!destroy)
+        if (!spinBlocked)
         {
             // A line blocker also stops the spin. This covers the four edges between the centre
             // and its side neighbours, and the eight edges round the ring that the moving tiles
@@ -736,10 +736,10 @@ public partial class GameControll : MonoBehaviour
                 FindLineAt(new CellPoint(point.x - 1, point.y), new CellPoint(point.x - 1, point.y - 1)) != null)
 
             {
-                destroy = true;
+                spinBlocked = true;
             }
         }
-        if (!destroy)
+        if (!spinBlocked)
         {
             spinGems(point);
         }
@@ -817,7 +817,7 @@ public partial class GameControll : MonoBehaviour
         // This maps a board point to a local position. The 7 columns sit 0.88 apart, so column 3
         // lands on 0. Example: (0, 6) gives (-2.64, -2.64) and (6, 0) gives (2.64, 2.64). Tiles
         // already in place get no tween.
-        Vector3 newPosition = new Vector3((-2.64f + (tile.point.x * 0.88f)), (2.64f - (tile.point.y * 0.88f)));
+        Vector3 newPosition = new Vector3((-2.64f + (tile.point.x * cellWidth)), (2.64f - (tile.point.y * cellHeight)));
         float distanceToMove = Vector3.Distance(tile.transform.localPosition, newPosition);
         if (distanceToMove > 0)
         {

@@ -155,7 +155,7 @@ public partial class GameControll : MonoBehaviour
     {
         // Scale factor is 1.5 times the aspect ratio, so a 1080x1920 screen gives 1080 / 19200 *
         // 15 = 0.84375 for both board and background.
-        float multiplier = (float)Screen.width / (float)(Screen.height * 10) * 15.0f;
+        float multiplier = (float)Screen.width / (Screen.height * 10) * 15.0f;
         Bounds GameboardObjectSize = GameboardSize();
         float cameraHeight = Camera.main.orthographicSize * 2.0f;
         float screenHeight = cameraHeight / GameboardObjectSize.size.y;         // Calculating needed size to fit gameboard in Camara;
@@ -209,10 +209,10 @@ public partial class GameControll : MonoBehaviour
                     BlockManager block = FindBlockAt(cp);
                     if (block != null)
                     {
-                        ConnectorItem item1 = FindTileAt(atPoint);
+                        ConnectorItem sourceItem = FindTileAt(atPoint);
                         // The block is damaged using the cell type of the source tile, not of the
                         // neighbour.
-                        block.updateLayer((int)item1.cell.cellType, item1);
+                        block.updateLayer((int)sourceItem.cell.cellType, sourceItem);
                     }
                 }
             }
@@ -336,11 +336,11 @@ public partial class GameControll : MonoBehaviour
     {
         if (objecivesArray.Count > 0)
         {
-            foreach (Text UI in objecivesArray)
+            foreach (Text uiText in objecivesArray)
             {
-                if (UI.name.Equals(val.ToString()))
+                if (uiText.name.Equals(val.ToString()))
                 {
-                    string objectiveAndTotal = UI.text;
+                    string objectiveAndTotal = uiText.text;
                     string[] tokens = objectiveAndTotal.Split('/');
                     if (tokens[0].Equals(tokens[1]))
                     {
@@ -348,7 +348,7 @@ public partial class GameControll : MonoBehaviour
                     }
                     int currentVal = int.Parse(tokens[0]);
                     currentVal++;
-                    UI.text = currentVal + "/" + tokens[1];
+                    uiText.text = currentVal + "/" + tokens[1];
                     // The goal flag flips only on the step where the count becomes equal to the
                     // total.
                     if (tokens[1].Equals(currentVal.ToString()))
@@ -491,20 +491,20 @@ public partial class GameControll : MonoBehaviour
         // Splits the score into eight decimal digits, least significant first. For example, 12345
         // shows 5,4,3,2,1,0,0,0 on sc0 to sc7. Digits above the eighth are not shown.
         int outputPoints = (int)currentScore;
-        int[] deionarize = new int[8];
+        int[] digits = new int[8];
         for (int i = 0; i < 8; i++)
         {
-            deionarize[i] = outputPoints % 10;
+            digits[i] = outputPoints % 10;
             outputPoints = outputPoints / 10;
         }
-        sc0.text = string.Empty + deionarize[0];
-        sc1.text = string.Empty + deionarize[1];
-        sc2.text = string.Empty + deionarize[2];
-        sc3.text = string.Empty + deionarize[3];
-        sc4.text = string.Empty + deionarize[4];
-        sc5.text = string.Empty + deionarize[5];
-        sc6.text = string.Empty + deionarize[6];
-        sc7.text = string.Empty + deionarize[7];
+        sc0.text = string.Empty + digits[0];
+        sc1.text = string.Empty + digits[1];
+        sc2.text = string.Empty + digits[2];
+        sc3.text = string.Empty + digits[3];
+        sc4.text = string.Empty + digits[4];
+        sc5.text = string.Empty + digits[5];
+        sc6.text = string.Empty + digits[6];
+        sc7.text = string.Empty + digits[7];
     }
 
     /// <summary>
@@ -522,8 +522,8 @@ public partial class GameControll : MonoBehaviour
         elementsToGenerate.Clear();
         foreach (KeyValuePair<string, int> entry in LevelData.Instance.boardElementsFrequency)
         {
-            int val = int.Parse(entry.Key);
-            if (val == 42) // Random cube generation value == 42
+            int elementId = int.Parse(entry.Key);
+            if (elementId == (int)CellData.TileTypes.townpart) // Random cube generation value == 42
             {
                 for (int i = 0; i < entry.Value; i++)
                 {
@@ -532,7 +532,7 @@ public partial class GameControll : MonoBehaviour
                 continue;
             }
 
-            if (val >= 6)
+            if (elementId >= 6)
             {
                 continue;
             }
@@ -559,7 +559,7 @@ public partial class GameControll : MonoBehaviour
         addObjective();
     }
 
-    private void addLineBlocker(ConnectorItem a, ConnectorItem b, bool rotate, bool metal, int innerPair)
+    private void addLineBlocker(ConnectorItem a, ConnectorItem b, bool rotate, bool isCloseBlocker, int lineType)
     {
         // Returns early when both cells are already registered and a line object joins them, so
         // loading the same pair twice creates no duplicate.
@@ -569,24 +569,24 @@ public partial class GameControll : MonoBehaviour
             return;
         }
 
-        string sprite = "DalraRex/LineBlock" + innerPair;
-        Sprite lineSprite = Resources.Load(sprite, typeof(Sprite)) as Sprite;
+        string spritePath = "DalraRex/LineBlock" + lineType;
+        Sprite lineSprite = Resources.Load(spritePath, typeof(Sprite)) as Sprite;
         GameObject line = new GameObject();
         line.AddComponent<SpriteRenderer>();
         line.AddComponent<BoxCollider>();
         line.AddComponent<LineBlocker>();
         line.AddComponent<AudioSource>();
         line.GetComponent<AudioSource>().playOnAwake = false;
-        if (!metal)               //Check for Metallic Line
+        if (!isCloseBlocker)               //Check for Metallic Line
         {
             lineSprite = Resources.Load("DalraRex/MetalLine", typeof(Sprite)) as Sprite;
             line.GetComponent<LineBlocker>().metaLine = true;
 
         }
-        line.GetComponent<LineBlocker>().type = innerPair;
+        line.GetComponent<LineBlocker>().type = lineType;
         line.GetComponent<LineBlocker>().originalType = 22;
-        // originalType is 21 for the pair value 0 and 22 for every other pair value.
-        if (innerPair == 0)
+        // originalType is 21 for the line type 0 and 22 for every other line type.
+        if (lineType == 0)
         {
             line.GetComponent<LineBlocker>().originalType = 21;
         }
@@ -594,8 +594,8 @@ public partial class GameControll : MonoBehaviour
 
         // Maps a grid cell to board-local space at 0.88 units per cell: x runs from -2.64 at
         // column 0 to 2.64 at column 6, and y runs from 2.64 at row 0 down to -2.64 at row 6.
-        Vector3 aPos = new Vector3(-2.64f + a.point.x * 0.88f, 2.64f + a.point.y * -0.88f, 0);
-        Vector3 bPos = new Vector3(-2.64f + b.point.x * 0.88f, 2.64f + b.point.y * -0.88f, 0);
+        Vector3 aPos = new Vector3(-2.64f + a.point.x * cellWidth, 2.64f + a.point.y * -cellHeight, 0);
+        Vector3 bPos = new Vector3(-2.64f + b.point.x * cellWidth, 2.64f + b.point.y * -cellHeight, 0);
         line.transform.parent = gameBoard.transform;
         if (rotate)
         {
@@ -629,8 +629,7 @@ public partial class GameControll : MonoBehaviour
     /// </summary>
     private string getNameForLineObject(CellPoint a, CellPoint b)
     {
-        string name = string.Empty + a.x + a.y + b.x + b.y;
-        return name;
+        return string.Empty + a.x + a.y + b.x + b.y;
     }
 
     /// <summary>
@@ -735,7 +734,7 @@ public partial class GameControll : MonoBehaviour
         gamePlaySound = GetComponent<GamePlaySounds>();
         audioSource = GetComponent<AudioSource>();
 
-        tapElement = Instantiate(tapElement) as GameObject;
+        tapElement = Instantiate(tapElement);
         sonusud = GameObject.Find("UI/TopPanel/GoalsPanel/ObjectivesPanel/Objective_Sonusud");
         prakash = GameObject.Find("UI/TopPanel/GoalsPanel/ObjectivesPanel/Objective_Prakash");
         ScoreTarget = GameObject.Find("UI/TopPanel/GoalsPanel/ObjectivesPanel/Objective_TargetScore");

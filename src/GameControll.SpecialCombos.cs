@@ -18,15 +18,15 @@ public partial class GameControll : MonoBehaviour
     /// </summary>
     IEnumerator fnHandleSpecialCandies(ConnectorItem c1, ConnectorItem c2)
     {
-        ConnectorItem temp1 = null, temp2 = null;
+        ConnectorItem leadItem = null, otherItem = null;
         ArrayList list = new ArrayList();
         // The specialType checks below only match values 0 to 5; any other value adds score and
         // nothing else.
-        if (c1.specialType == 5 && c2.specialType == 5)
+        if (c1.specialType == (int)ConnectorItem.SpecialTilesType.SPECIALCROSS && c2.specialType == (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
         {
             // Both pieces are reset before the sweep. Otherwise the loop below would see them as
             // specials and detonate them again.
-            c1.specialType = 0; c2.specialType = 0;
+            c1.specialType = (int)ConnectorItem.SpecialTilesType.NONE; c2.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
             c1.isSpecial = false; c2.isSpecial = false;
             updateGameScore(1000);
             // Sound plays when the preference was never set or is exactly "true". Any other stored
@@ -58,52 +58,52 @@ public partial class GameControll : MonoBehaviour
             }
 
         }
-        else if (c1.specialType == 5 || c2.specialType == 5)
+        else if (c1.specialType == (int)ConnectorItem.SpecialTilesType.SPECIALCROSS || c2.specialType == (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
         {
-            if (c1.specialType == 5)
+            if (c1.specialType == (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
             {
-                temp1 = c1; temp2 = c2;
+                leadItem = c1; otherItem = c2;
             }
-            if (c2.specialType == 5)
+            if (c2.specialType == (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
             {
-                temp1 = c2; temp2 = c1;
+                leadItem = c2; otherItem = c1;
             }
             updateGameScore(480);
 
             // The colour of the non-type-5 piece decides which pieces are affected.
-            int type = (int)temp2.cell.cellType;
+            int type = (int)otherItem.cell.cellType;
             list = new ArrayList();
-            List<ConnectorItem> newPair = new List<ConnectorItem>();
-            // newPair ends up as whichever match group Pairs enumerates last. It stays a fresh
+            List<ConnectorItem> lastPair = new List<ConnectorItem>();
+            // lastPair ends up as whichever match group Pairs enumerates last. It stays a fresh
             // empty list when Pairs is empty.
             if (Pairs.Count > 0)
                 foreach (KeyValuePair<int, List<ConnectorItem>> li in Pairs)
-                    newPair = li.Value;
+                    lastPair = li.Value;
 
             foreach (ConnectorItem item in tilesArr)
             {
-                if ((int)item.cell.cellType == type && item.specialType != 5)
+                if ((int)item.cell.cellType == type && item.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                 {
                     // A piece joins the list if it is tagged NO_MATCH, or if it is not tagged
                     // ONE_MATCH and the last match group has three or fewer pieces.
-                    if (item.CompareTag(ItemState.NO_MATCH.ToString()) || (!item.CompareTag(ItemState.ONE_MATCH.ToString()) && newPair.Count <= 3))
+                    if (item.CompareTag(ItemState.NO_MATCH.ToString()) || (!item.CompareTag(ItemState.ONE_MATCH.ToString()) && lastPair.Count <= 3))
                         list.Add(item);
                 }
             }
 
             // Only specialType 0 to 4 on the other piece are handled; any other value only adds
             // the score above.
-            switch (temp2.specialType)
+            switch (otherItem.specialType)
             {
-                case 0:
-                    if (c1.specialType == 5)
+                case (int)ConnectorItem.SpecialTilesType.NONE:
+                    if (c1.specialType == (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                     {
-                        c1.specialType = 0; c1.isSpecial = false;
+                        c1.specialType = (int)ConnectorItem.SpecialTilesType.NONE; c1.isSpecial = false;
                         FnCheckTileToClear(c1); FnCheckTileToClear(c2);
                     }
-                    else if (c2.specialType == 5)
+                    else if (c2.specialType == (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                     {
-                        c2.specialType = 0; c2.isSpecial = false;
+                        c2.specialType = (int)ConnectorItem.SpecialTilesType.NONE; c2.isSpecial = false;
                         FnCheckTileToClear(c2); FnCheckTileToClear(c1);
                     }
                     if (string.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
@@ -129,20 +129,20 @@ public partial class GameControll : MonoBehaviour
                     list.Clear();
                     break;
 
-                case 1:
-                case 2:
-                    // When Pairs is not empty, newPair is the same list object stored in Pairs, so
+                case (int)ConnectorItem.SpecialTilesType.STRIPEDHORIZONTAL:
+                case (int)ConnectorItem.SpecialTilesType.STRIPEDVERTICAL:
+                    // When Pairs is not empty, lastPair is the same list object stored in Pairs, so
                     // this also empties that match group before fnDestroyMatches runs on it.
-                    newPair.Clear();
-                    if (c1.specialType == 5)
+                    lastPair.Clear();
+                    if (c1.specialType == (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                     {
-                        c1.isSpecial = false; c1.specialType = 0;
+                        c1.isSpecial = false; c1.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
                         FnCheckTileToClear(c1);
                     }
 
-                    if (c2.specialType == 5)
+                    if (c2.specialType == (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                     {
-                        c2.isSpecial = false; c2.specialType = 0;
+                        c2.isSpecial = false; c2.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
                         FnCheckTileToClear(c2);
                     }
                     if (string.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
@@ -158,33 +158,33 @@ public partial class GameControll : MonoBehaviour
                         // Only plain pieces of the colour are converted. Random.Range(1, 3) on
                         // ints yields 1 or 2, which picks both the special kind and the sprite
                         // suffix. The 0.1 s wait makes the conversions appear one at a time.
-                        if ((int)item.cell.cellType == type && item.specialType != 5 && !item.isSpecial)
+                        if ((int)item.cell.cellType == type && item.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS && !item.isSpecial)
                         {
                             yield return new WaitForSeconds(0.1f);
-                            int i = UnityEngine.Random.Range(1, 3);
-                            string selectedImage = "AliIcons/" + type + "_" + i;
+                            int newSpecialType = UnityEngine.Random.Range(1, 3);
+                            string selectedImage = "AliIcons/" + type + "_" + newSpecialType;
                             Sprite spr = Resources.Load(selectedImage, typeof(Sprite)) as Sprite;
                             item.GetComponentInChildren<SpriteRenderer>().sprite = spr;
-                            item.specialType = i; item.isSpecial = true;
+                            item.specialType = newSpecialType; item.isSpecial = true;
                         }
                         // Every piece of the chosen colour is flagged, so fnDestroyMatchObjects
                         // later detonates or clears those pieces alone.
-                        if ((int)item.cell.cellType == type && item.specialType != 5)
+                        if ((int)item.cell.cellType == type && item.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                             item.explodeLater = true;
                     }
                     break;
 
-                case 3:
+                case (int)ConnectorItem.SpecialTilesType.CHOCOLATE:
                     updateGameScore(480);
-                    if (c1.specialType == 5)
+                    if (c1.specialType == (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                     {
                         // The type-5 piece stays special but gets explodeLevel 1. The other piece
                         // loses its special state.
-                        c1.explodeLevel = 1; c2.isSpecial = false; c2.specialType = 0;
+                        c1.explodeLevel = (int)ConnectorItem.ExplodeLevel.LEVELONE; c2.isSpecial = false; c2.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
                     }
-                    if (c2.specialType == 5)
+                    if (c2.specialType == (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                     {
-                        c2.explodeLevel = 1; c1.isSpecial = false; c1.specialType = 0;
+                        c2.explodeLevel = (int)ConnectorItem.ExplodeLevel.LEVELONE; c1.isSpecial = false; c1.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
                     }
                     if (string.IsNullOrEmpty(PlayerPrefs.GetString("isSoundOn")) || PlayerPrefs.GetString("isSoundOn").Equals("true"))
                     {
@@ -196,21 +196,21 @@ public partial class GameControll : MonoBehaviour
                     {
                         // Area specials of the colour get the larger explodeLevel 2. Every listed
                         // piece is detonated later by fnDestroyMatchObjects.
-                        if (item.specialType == 3)
-                            item.explodeLevel = 2;
+                        if (item.specialType == (int)ConnectorItem.SpecialTilesType.CHOCOLATE)
+                            item.explodeLevel = (int)ConnectorItem.ExplodeLevel.LEVELTWO;
                         item.explodeLater = true;
                     }
                     break;
 
-                case 4:
+                case (int)ConnectorItem.SpecialTilesType.FIVE_1:
                     updateGameScore(980);
                     if (c1.isSpecial)
                     {
-                        c1.isSpecial = false; c1.specialType = 0;
+                        c1.isSpecial = false; c1.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
                     }
                     if (c2.isSpecial)
                     {
-                        c2.isSpecial = false; c2.specialType = 0;
+                        c2.isSpecial = false; c2.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
                     }
 
                     animSpecial.SetActive(true);
@@ -268,13 +268,13 @@ public partial class GameControll : MonoBehaviour
                     break;
             }
         }
-        else if (c1.specialType == 4 && c2.specialType == 4)
+        else if (c1.specialType == (int)ConnectorItem.SpecialTilesType.FIVE_1 && c2.specialType == (int)ConnectorItem.SpecialTilesType.FIVE_1)
         {
             updateGameScore(1960);
             specialIndexDict.Clear();
             int type = (int)c1.cell.cellType;
-            c1.specialType = 0;
-            c2.specialType = 0;
+            c1.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
+            c2.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
             c1.isSpecial = false;
             c2.isSpecial = false;
             FnCheckTileToClear(c1);
@@ -300,12 +300,12 @@ public partial class GameControll : MonoBehaviour
                 {
                     // Every ordinary piece, and every special except type 5, takes c1's colour.
                     // Empty cells and blocked cells are left as they are.
-                    if (!tilesArr[col, row].cell.IsEmpty && !tilesArr[col, row].cell.hasBlock && tilesArr[col, row].cell.cellType != CellData.TileTypes.Empty && tilesArr[col, row].specialType != 5)
+                    if (!tilesArr[col, row].cell.IsEmpty && !tilesArr[col, row].cell.hasBlock && tilesArr[col, row].cell.cellType != CellData.TileTypes.Empty && tilesArr[col, row].specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                     {
                         string selectedImage = string.Empty;
                         if (!tilesArr[col, row].isSpecial)
                             selectedImage = "AliIcons/" + type;
-                        else if (tilesArr[col, row].specialType <= 4)
+                        else if (tilesArr[col, row].specialType <= (int)ConnectorItem.SpecialTilesType.FIVE_1)
                         {
                             // A special keeps its kind and only changes colour, so the sprite name
                             // keeps its specialType suffix.
@@ -318,19 +318,19 @@ public partial class GameControll : MonoBehaviour
                 }
             }
         }
-        else if (c1.specialType == 4 || c2.specialType == 4)
+        else if (c1.specialType == (int)ConnectorItem.SpecialTilesType.FIVE_1 || c2.specialType == (int)ConnectorItem.SpecialTilesType.FIVE_1)
         {
-            if (c1.specialType == 4)
+            if (c1.specialType == (int)ConnectorItem.SpecialTilesType.FIVE_1)
             {
-                temp1 = c1; temp2 = c2;
+                leadItem = c1; otherItem = c2;
             }
-            else if (c2.specialType == 4)
+            else if (c2.specialType == (int)ConnectorItem.SpecialTilesType.FIVE_1)
             {
-                temp1 = c2; temp2 = c1;
+                leadItem = c2; otherItem = c1;
             }
 
-            int type1 = (int)temp1.cell.cellType;
-            int type2 = (int)temp2.cell.cellType;
+            int type1 = (int)leadItem.cell.cellType;
+            int type2 = (int)otherItem.cell.cellType;
             // Both pieces share a colour, so pick a different one. Range(0, Count) is exclusive at
             // the top. Example: type1 = 3 leaves {1, 2, 4, 5}, and an index from 0 to 3 picks one
             // of them.
@@ -341,17 +341,17 @@ public partial class GameControll : MonoBehaviour
                 type2 = typeList[UnityEngine.Random.Range(0, typeList.Count)];
             }
             updateGameScore(980);
-            switch (temp2.specialType)
+            switch (otherItem.specialType)
             {
-                case 0:
+                case (int)ConnectorItem.SpecialTilesType.NONE:
                     specialIndexDict.Clear();
-                    c1.specialType = 0; c1.isSpecial = false;
-                    c2.specialType = 0; c2.isSpecial = false;
+                    c1.specialType = (int)ConnectorItem.SpecialTilesType.NONE; c1.isSpecial = false;
+                    c2.specialType = (int)ConnectorItem.SpecialTilesType.NONE; c2.isSpecial = false;
                     FnCheckTileToClear(c1);
                     FnCheckTileToClear(c2);
                     foreach (ConnectorItem item in tilesArr)
                     {
-                        if ((int)item.cell.cellType == type2 && item.specialType != 5)
+                        if ((int)item.cell.cellType == type2 && item.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                         {
                             item.GetComponentInChildren<Animator>().SetTrigger("Destroy");
                         }
@@ -367,7 +367,7 @@ public partial class GameControll : MonoBehaviour
                     // Destroy animation but no dust.
                     foreach (ConnectorItem item in tilesArr)
                     {
-                        if ((int)item.cell.cellType == type2 && item.specialType != 5)
+                        if ((int)item.cell.cellType == type2 && item.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                         {
                             GameObject g = Instantiate(animElement);
                             g.transform.parent = item.transform;
@@ -383,7 +383,7 @@ public partial class GameControll : MonoBehaviour
                     // passes.
                     foreach (ConnectorItem item in tilesArr)
                     {
-                        if ((int)item.cell.cellType == type2 && item.specialType != 5)
+                        if ((int)item.cell.cellType == type2 && item.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                         {
                             string selectedImage = string.Empty;
                             if (item.isSpecial)
@@ -401,19 +401,19 @@ public partial class GameControll : MonoBehaviour
                     }
                     break;
 
-                case 1:
-                case 2:
+                case (int)ConnectorItem.SpecialTilesType.STRIPEDHORIZONTAL:
+                case (int)ConnectorItem.SpecialTilesType.STRIPEDVERTICAL:
                     updateGameScore(180);
                     specialIndexDict.Clear();
                     list = new ArrayList();
-                    c1.specialType = 0; c1.isSpecial = false;
-                    c2.specialType = 0; c2.isSpecial = false;
+                    c1.specialType = (int)ConnectorItem.SpecialTilesType.NONE; c1.isSpecial = false;
+                    c2.specialType = (int)ConnectorItem.SpecialTilesType.NONE; c2.isSpecial = false;
                     FnCheckTileToClear(c1); FnCheckTileToClear(c2);
                     foreach (ConnectorItem item in tilesArr)
                     {
                         if ((int)item.cell.cellType == type2 || (int)item.cell.cellType == type1)
                         {
-                            if (item.specialType != 5)
+                            if (item.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                             {
                                 item.GetComponentInChildren<Animator>().SetTrigger("Destroy");
                             }
@@ -428,7 +428,7 @@ public partial class GameControll : MonoBehaviour
                     yield return new WaitForSeconds(0.3f);
                     foreach (ConnectorItem item in tilesArr)
                     {
-                        if ((int)item.cell.cellType == type2 && item.specialType != 5)
+                        if ((int)item.cell.cellType == type2 && item.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                         {
                             GameObject g = Instantiate(animElement);
                             g.transform.parent = item.transform;
@@ -443,7 +443,7 @@ public partial class GameControll : MonoBehaviour
                     {
                         if ((int)item.cell.cellType == type2 || (int)item.cell.cellType == type1)
                         {
-                            if (item.specialType != 5)
+                            if (item.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                             {
                                 yield return new WaitForSeconds(0.1f);
                                 string selectedImage = string.Empty;
@@ -451,14 +451,14 @@ public partial class GameControll : MonoBehaviour
                                 // Specials of either colour keep their kind. Plain pieces become a
                                 // random special of kind 1 or 2. All of them take colour type1 and
                                 // are detonated one by one after the loop.
-                                if (item.specialType != 0)
+                                if (item.specialType != (int)ConnectorItem.SpecialTilesType.NONE)
                                     selectedImage = "AliIcons/" + type1 + "_" + item.specialType;
                                 else
                                 {
-                                    int i = UnityEngine.Random.Range(1, 3);
-                                    selectedImage = "AliIcons/" + type1 + "_" + i;
+                                    int newSpecialType = UnityEngine.Random.Range(1, 3);
+                                    selectedImage = "AliIcons/" + type1 + "_" + newSpecialType;
                                     item.cell.cellType = (CellData.TileTypes)type1;
-                                    item.specialType = i; item.isSpecial = true;
+                                    item.specialType = newSpecialType; item.isSpecial = true;
                                 }
                                 Sprite spr = Resources.Load(selectedImage, typeof(Sprite)) as Sprite;
                                 item.GetComponentInChildren<SpriteRenderer>().sprite = spr;
@@ -471,10 +471,10 @@ public partial class GameControll : MonoBehaviour
                         yield return StartCoroutine(fnCheckingForObjectsToBeDestroyed(c));
                     break;
 
-                case 3:
+                case (int)ConnectorItem.SpecialTilesType.CHOCOLATE:
                     updateGameScore(480);
-                    c1.specialType = 0; c1.isSpecial = false;
-                    c2.specialType = 0; c2.isSpecial = false;
+                    c1.specialType = (int)ConnectorItem.SpecialTilesType.NONE; c1.isSpecial = false;
+                    c2.specialType = (int)ConnectorItem.SpecialTilesType.NONE; c2.isSpecial = false;
                     FnCheckTileToClear(c1); FnCheckTileToClear(c2);
                     list = new ArrayList();
 
@@ -488,7 +488,7 @@ public partial class GameControll : MonoBehaviour
                     {
                         if ((int)item.cell.cellType == type2 || (int)item.cell.cellType == type1)
                         {
-                            if (item.specialType != 5)
+                            if (item.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                             {
                                 item.GetComponentInChildren<Animator>().SetTrigger("Destroy");
                             }
@@ -498,7 +498,7 @@ public partial class GameControll : MonoBehaviour
 
                     foreach (ConnectorItem item in tilesArr)
                     {
-                        if ((int)item.cell.cellType == type2 && item.specialType != 5)
+                        if ((int)item.cell.cellType == type2 && item.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                         {
                             GameObject g = Instantiate(animElement);
                             g.transform.parent = item.transform;
@@ -512,7 +512,7 @@ public partial class GameControll : MonoBehaviour
                     {
                         if ((int)item.cell.cellType == type1 || (int)item.cell.cellType == type2)
                         {
-                            if (item.specialType != 5)
+                            if (item.specialType != (int)ConnectorItem.SpecialTilesType.SPECIALCROSS)
                             {
                                 yield return new WaitForSeconds(0.1f);
                                 string selectedImage = string.Empty;
@@ -541,11 +541,11 @@ public partial class GameControll : MonoBehaviour
                                     // Plain pieces become area specials (kind 3). Any area special
                                     // here gets explodeLevel 2.
                                     selectedImage = "AliIcons/" + type1 + "_" + 3;
-                                    item.specialType = 3;
+                                    item.specialType = (int)ConnectorItem.SpecialTilesType.CHOCOLATE;
                                     item.isSpecial = true;
                                 }
-                                if (item.specialType == 3)
-                                    item.explodeLevel = 2;
+                                if (item.specialType == (int)ConnectorItem.SpecialTilesType.CHOCOLATE)
+                                    item.explodeLevel = (int)ConnectorItem.ExplodeLevel.LEVELTWO;
 
 
                                 Sprite spr = Resources.Load(selectedImage, typeof(Sprite)) as Sprite;
@@ -560,11 +560,11 @@ public partial class GameControll : MonoBehaviour
                     break;
             }
         }
-        else if (c1.specialType == 3 && c2.specialType == 3)
+        else if (c1.specialType == (int)ConnectorItem.SpecialTilesType.CHOCOLATE && c2.specialType == (int)ConnectorItem.SpecialTilesType.CHOCOLATE)
         {
             updateGameScore(1000);
-            c1.explodeLevel = 1;
-            c2.explodeLevel = 1;
+            c1.explodeLevel = (int)ConnectorItem.ExplodeLevel.LEVELONE;
+            c2.explodeLevel = (int)ConnectorItem.ExplodeLevel.LEVELONE;
             animSpecial.SetActive(true);
             // Board cell to local pixels: 150 px per cell, centred on cell (3,3), with y flipped
             // because the row index grows downward. Example: point (0,0) gives (-450, 450) and
@@ -598,28 +598,28 @@ public partial class GameControll : MonoBehaviour
                 }
             }
         }
-        else if (c1.specialType == 3 || c2.specialType == 3)
+        else if (c1.specialType == (int)ConnectorItem.SpecialTilesType.CHOCOLATE || c2.specialType == (int)ConnectorItem.SpecialTilesType.CHOCOLATE)
         {
-            if (c1.specialType == 3)
+            if (c1.specialType == (int)ConnectorItem.SpecialTilesType.CHOCOLATE)
             {
-                temp1 = c1; temp2 = c2;
-                c1.isSpecial = false; c1.specialType = 0;
+                leadItem = c1; otherItem = c2;
+                c1.isSpecial = false; c1.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
             }
-            if (c2.specialType == 3)
+            if (c2.specialType == (int)ConnectorItem.SpecialTilesType.CHOCOLATE)
             {
-                temp1 = c2; temp2 = c1;
-                c2.isSpecial = false; c2.specialType = 0;
+                leadItem = c2; otherItem = c1;
+                c2.isSpecial = false; c2.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
             }
             updateGameScore(480);
             // Only specialType 1 and 2 on the other piece are handled; anything else adds the
             // score above and nothing more.
-            switch (temp2.specialType)
+            switch (otherItem.specialType)
             {
-                case 1:
-                case 2:
+                case (int)ConnectorItem.SpecialTilesType.STRIPEDHORIZONTAL:
+                case (int)ConnectorItem.SpecialTilesType.STRIPEDVERTICAL:
                     updateGameScore(180);
-                    c1.specialType = 0; c1.isSpecial = false;
-                    c2.specialType = 0; c2.isSpecial = false;
+                    c1.specialType = (int)ConnectorItem.SpecialTilesType.NONE; c1.isSpecial = false;
+                    c2.specialType = (int)ConnectorItem.SpecialTilesType.NONE; c2.isSpecial = false;
                     // Marks up to three columns centred on point2.x. The index is kept inside 0..6
                     // at the board's left and right edges.
                     colomnTriggered[point2.x] = true;
@@ -673,8 +673,8 @@ public partial class GameControll : MonoBehaviour
                 audioSource.Play();
             }
             colomnTriggered[point2.x] = true;
-            c1.isSpecial = false; c1.specialType = 0;
-            c2.isSpecial = false; c2.specialType = 0;
+            c1.isSpecial = false; c1.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
+            c2.isSpecial = false; c2.specialType = (int)ConnectorItem.SpecialTilesType.NONE;
             updateGameScore(360);
             colRemover.SetActive(true);
             colRemover.GetComponent<RectTransform>().localPosition = new Vector2((point2.x - 3) * 150, (3 - point2.y) * 150);
@@ -745,9 +745,7 @@ public partial class GameControll : MonoBehaviour
         {
             foreach (KeyValuePair<int, List<ConnectorItem>> pa in Pairs)
             {
-                int key = pa.Key;
-                List<ConnectorItem> list = pa.Value;
-                yield return StartCoroutine(fnDestroyMatches(list, key));
+                yield return StartCoroutine(fnDestroyMatches(pa.Value, pa.Key));
             }
 
         }
@@ -758,11 +756,11 @@ public partial class GameControll : MonoBehaviour
         ConnectorItem[,] arr = tilesArr;
         // GetLength(0) is the column count and GetLength(1) the row count, matching the [column,
         // row] indexing used above.
-        int r = arr.GetLength(0);
-        int x = arr.GetLength(1);
-        for (int k = 0; k < r; k++)
+        int columnCount = arr.GetLength(0);
+        int rowCount = arr.GetLength(1);
+        for (int k = 0; k < columnCount; k++)
         {
-            for (int j = 0; j < x; j++)
+            for (int j = 0; j < rowCount; j++)
             {
                 ConnectorItem item = arr[k, j];
                 if (item.explodeLater)

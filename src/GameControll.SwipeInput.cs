@@ -307,7 +307,7 @@ public partial class GameControll : MonoBehaviour
         HOTween.To(c2.transform, 0.2f, parms2);
         // A swap with a specialType of 4 or more, or with two specials, is flagged and both tiles
         // are stored in SpecialPair so the caller can run the combined effect.
-        if (c1.specialType >= 4 || c2.specialType >= 4 || (c1.isSpecial && c2.isSpecial))
+        if (c1.specialType >= (int)ConnectorItem.SpecialTilesType.FIVE_1 || c2.specialType >= (int)ConnectorItem.SpecialTilesType.FIVE_1 || (c1.isSpecial && c2.isSpecial))
         {
             specialcase = true;
             SpecialPair = new ArrayList();

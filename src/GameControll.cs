@@ -172,12 +172,12 @@ public partial class GameControll : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores play after extra moves or time are granted. totalMoves is replaced with arg1 rather
+    /// Restores play after extra moves or time are granted. totalMoves is replaced with reward rather
     /// than added to it, and extraChancesCountPerLvl counts how many grants this level has had.
     /// </summary>
-    private void HandleOnExtraMovesTimeAwardedEvent(int arg1)
+    private void HandleOnExtraMovesTimeAwardedEvent(int reward)
     {
-        Debug.LogError("Raising event for extra class value " + arg1);
+        Debug.LogError("Raising event for extra class value " + reward);
         if (LevelData.Instance.objectives.objectiveClass.Equals("Time"))
         {
             GameObject.Find("ToastMessageHandler").GetComponent<ToastMessageHandler>().SetToastMessage("Toast.TimeAdded");
@@ -197,7 +197,7 @@ public partial class GameControll : MonoBehaviour
         }
 
         CURRENTMODE = GameModes.PLAYMODE;
-            totalMoves = arg1;
+            totalMoves = reward;
             movesText.text = string.Empty + totalMoves;
 
         updateMoves(totalMoves);
@@ -279,8 +279,7 @@ public partial class GameControll : MonoBehaviour
             for (int x = 0; x < 7; x++)
             {
                 int index = y*7 + x;
-                string tempInx = index.ToString();
-                List<int> boardFormListPerCell = _dictBoardForm[tempInx];
+                List<int> boardFormListPerCell = _dictBoardForm[index.ToString()];
                 if (boardFormListPerCell.Count == 1)
                 {
                     int _boardFormNum = boardFormListPerCell[0];
@@ -331,10 +330,9 @@ public partial class GameControll : MonoBehaviour
                 {
                     cells[row, col].FnSetRandomCellType(5, true);
                 }
-                else if (_tmpCellValue == 42)
+                else if (_tmpCellValue == (int)CellData.TileTypes.townpart)
                 {
-                    int cellValue = 42;
-                    cells[row, col].cellType = (CellData.TileTypes) cellValue;
+                    cells[row, col].cellType = CellData.TileTypes.townpart;
                 }
                 else
                 {
@@ -361,13 +359,13 @@ public partial class GameControll : MonoBehaviour
         gameBoard.transform.localScale = new Vector3(scale, scale, 1.0f);
         gameBoardBG.transform.localScale = new Vector3(scale, scale, 1.0f);
 
-        if (((float) Screen.height/(float) Screen.width) <= 1.5f)
+        if (((float) Screen.height/Screen.width) <= 1.5f)
         {
 
             gameBoard.transform.position = new Vector3(0f, -0.42f, 0f);
             gameBoardBG.transform.position = new Vector3(0f, -0.42f, 0.25f);
         }
-        else if (((float) Screen.height/(float) Screen.width) == 1.6f)
+        else if (((float) Screen.height/Screen.width) == 1.6f)
         {
             gameBoard.transform.position = new Vector3(0f, -0.66f, 0f);
             gameBoardBG.transform.position = new Vector3(0f, -0.66f, 0.25f);
@@ -398,36 +396,36 @@ public partial class GameControll : MonoBehaviour
         int _tmpCellValue = (int) cells[x, y].cellType;
         string path = "AliIcons/" + _tmpCellValue;
         Sprite itemSprite = Resources.Load(path, typeof (Sprite)) as Sprite;
-        GameObject tmp = Instantiate(cellItemPrefab);
-        tmp.name = tmp.name.Replace("(Clone)", "") + x + "" + y;
-        tmp.transform.parent = gameBoard.transform;
+        GameObject cellItem = Instantiate(cellItemPrefab);
+        cellItem.name = cellItem.name.Replace("(Clone)", "") + x + "" + y;
+        cellItem.transform.parent = gameBoard.transform;
 
         if (itemSprite != null)
         {
-            tmp.GetComponentInChildren<SpriteRenderer>().sprite = itemSprite;
+            cellItem.GetComponentInChildren<SpriteRenderer>().sprite = itemSprite;
         }
 
-        tmp.transform.localScale = Vector3.one*scalePerItem;
+        cellItem.transform.localScale = Vector3.one*scalePerItem;
         // Cells are laid out 0.88 apart, starting at (-2.64, 2.64), so seven columns are centred
         // on zero: -2.64 + 6*0.88 = 2.64. The y axis goes down the screen.
-        tmp.transform.localPosition = new Vector3(-2.64f + (cellWidth*x), 2.64f + (cellHeight*-y), 1f);
-        ConnectorItem connectorItem = tmp.GetComponent<ConnectorItem>();
+        cellItem.transform.localPosition = new Vector3(-2.64f + (cellWidth*x), 2.64f + (cellHeight*-y), 1f);
+        ConnectorItem connectorItem = cellItem.GetComponent<ConnectorItem>();
         connectorItem.target = this.gameObject;
         connectorItem.cell = cells[x, y];
         connectorItem.point = new CellPoint(x, y);
         tilesArr[x, y] = connectorItem;
 
         //Add Collector Sprite
-        if (_tmpCellValue == 200)
+        if (_tmpCellValue == (int)CellData.TileTypes.block)
         {
             string pathCollector = "AliIcons/" + levelData[y, x];
             itemSprite = Resources.Load(pathCollector, typeof (Sprite)) as Sprite;
-            tmp.GetComponentInChildren<SpriteRenderer>().sprite = null;
+            cellItem.GetComponentInChildren<SpriteRenderer>().sprite = null;
             addBlock(x, y, itemSprite, levelData[y, x]);
         }
         // Codes 0 and 99 create empty cells. A top-row empty cell gets an incoming item sprite
         // straight away.
-        if (_tmpCellValue == 99 || _tmpCellValue == 0)
+        if (_tmpCellValue == 99 || _tmpCellValue == (int)CellData.TileTypes.Empty)
         {
             connectorItem.cell.cellType = CellData.TileTypes.Empty;
             connectorItem.GetComponentInChildren<SpriteRenderer>().sprite = null;
@@ -443,8 +441,7 @@ public partial class GameControll : MonoBehaviour
             for (int x = 0; x < 7; x++)
             {
                 int index = y*7 + x;
-                string tempInx = index.ToString();
-                List<int> boardFormListPerCell = _dictBoardForm[tempInx];
+                List<int> boardFormListPerCell = _dictBoardForm[index.ToString()];
                 if (boardFormListPerCell.Count >= 2)
                 {
                     int _boardFormNum = boardFormListPerCell[0];
@@ -595,13 +592,13 @@ public partial class GameControll : MonoBehaviour
     /// </summary>
     public void addBlock(int x, int y, Sprite sprite, int blockTy)
     {
-        GameObject tmp = Instantiate(Resources.Load("Prefabs/Block")) as GameObject;
-        tmp.name = tmp.name.Replace("(Clone)", "") + x + "" + y;
-        tmp.transform.parent = gameBoard.transform;
-        tmp.GetComponent<SpriteRenderer>().sprite = sprite;
-        tmp.transform.localScale = Vector3.one*0.5f;;
-        tmp.transform.localPosition = new Vector3(-2.64f + (x*cellWidth), 2.64f + (-y*cellHeight), 0f);
-        BlockManager block = tmp.GetComponent<BlockManager>();
+        GameObject blockObject = Instantiate(Resources.Load("Prefabs/Block")) as GameObject;
+        blockObject.name = blockObject.name.Replace("(Clone)", "") + x + "" + y;
+        blockObject.transform.parent = gameBoard.transform;
+        blockObject.GetComponent<SpriteRenderer>().sprite = sprite;
+        blockObject.transform.localScale = Vector3.one*0.5f;;
+        blockObject.transform.localPosition = new Vector3(-2.64f + (x*cellWidth), 2.64f + (-y*cellHeight), 0f);
+        BlockManager block = blockObject.GetComponent<BlockManager>();
         blockedCells.Add(block);
         block.blockPoint = new CellPoint(x, y);
         block.blockType = blockTy;
@@ -700,9 +697,9 @@ public partial class GameControll : MonoBehaviour
         string item = null;
         if (toGenerate.Count > 0)
         {
-            int num = Random.Range(0, toGenerate.Count);
-            item = (string) toGenerate[num];
-            toGenerate.Remove(toGenerate[num]);
+            int index = Random.Range(0, toGenerate.Count);
+            item = (string) toGenerate[index];
+            toGenerate.Remove(toGenerate[index]);
         }
 
         if (toGenerate.Count <= 0)
@@ -716,8 +713,7 @@ public partial class GameControll : MonoBehaviour
     public Sprite getSprite(int type)
     {
         string path = "AliIcons/" + type;
-        Sprite itemSprite = Resources.Load(path, typeof (Sprite)) as Sprite;
-        return itemSprite;
+        return Resources.Load(path, typeof (Sprite)) as Sprite;
     }
 
     /// <summary>
@@ -768,14 +764,13 @@ public partial class GameControll : MonoBehaviour
 
     public Vector3 getPoistion(int x, int y)
     {
-        Vector3 position = new Vector3(-2.64f + (cellWidth*x), 2.64f + (-y*cellHeight), 0);
-        return position;
+        return new Vector3(-2.64f + (cellWidth*x), 2.64f + (-y*cellHeight), 0);
     }
 
 
     private bool moveToCell(int x, int y)
     {
-        bool ss = false;
+        bool updateAgain = false;
         Vector3 position = new Vector3(-2.64f + (cellWidth*(x)), 2.64f + (y*-cellHeight));
         ConnectorItem obj = tilesArr[x, y];
 
@@ -790,7 +785,7 @@ public partial class GameControll : MonoBehaviour
             return true;
         }
         float dist = 0;
-        if ((bool) obj)
+        if (obj)
         {
             dist = Vector3.Distance(obj.transform.localPosition, position);
         }
@@ -803,7 +798,7 @@ public partial class GameControll : MonoBehaviour
             if (curCell.hasBlock == false)
             {
                 obj.updateToNextGrid(position);
-                ss = true;
+                updateAgain = true;
             }
         }
         else
@@ -811,11 +806,11 @@ public partial class GameControll : MonoBehaviour
             ConnectorItem oneUpObj = FindTileAt(new CellPoint(x, y));
             if (curCell.hasBlock == false && !oneUpObj._moving)
             {
-                ss = checkForNextCell(new CellPoint(x, y));
+                updateAgain = checkForNextCell(new CellPoint(x, y));
             }
         }
 
-        return ss;
+        return updateAgain;
     }
 
     /// <summary>
@@ -880,14 +875,14 @@ public partial class GameControll : MonoBehaviour
     /// </summary>
     public bool checkForNextCell(CellPoint point)
     {
-        bool ss = false;
+        bool updateAgain = false;
         if (point.y + 1 < 7)
         {
             ConnectorItem obj = tilesArr[point.x, point.y];
 
             if (obj.cell.IsEmpty)
             {
-                return ss;
+                return updateAgain;
             }
             else
             {
@@ -903,12 +898,12 @@ public partial class GameControll : MonoBehaviour
                         // The swap changes both points, so the follow-up moveToCell calls read the
                         // new coordinates from the items, not from point.
                         exchangeCells(obj, oneDownObj);
-                        ss = moveToCell(obj.point.x, obj.point.y);
+                        updateAgain = moveToCell(obj.point.x, obj.point.y);
                       
                         // Only the second moveToCell result is returned; the first call still runs
                         // for its side effect of starting the animation.
-                        ss = moveToCell(oneDownObj.point.x, oneDownObj.point.y);
-                        return ss;
+                        updateAgain = moveToCell(oneDownObj.point.x, oneDownObj.point.y);
+                        return updateAgain;
                     }
                 }
                 else
@@ -930,16 +925,16 @@ public partial class GameControll : MonoBehaviour
                                 if (rightDownObj.cell.IsEmpty && !rightDownObj.cell.hasBlock)
                                 {
                                     bool blocker = checkIfLineExistBetweentwoCells(rightObj, rightDownObj);
-                                    bool blocker5Upwards = false;
+                                    bool blockerUpwards = false;
                                     if (point.y - 1 >= 0)
                                     {
-                                        blocker5Upwards = checkIfLineExistBetweentwoCells(rightObj,
+                                        blockerUpwards = checkIfLineExistBetweentwoCells(rightObj,
                                             FindTileAt(point.x + 1, point.y - 1));
                                     }
                                     bool blockHigher = checkForBlockIfAnyUp(new CellPoint(point.x + 1, point.y + 1));
                                     if (rightObj.cell.hasBlock ||
                                         blocker ||
-                                        blocker5Upwards ||
+                                        blockerUpwards ||
                                         rightObj.isLocked ||
                                         blockHigher
                                         )
@@ -950,14 +945,14 @@ public partial class GameControll : MonoBehaviour
                                         // diagonally.
                                         if (lineBelow && blocker)
                                         {
-                                            return ss;
+                                            return updateAgain;
                                         }
                                         else
                                         {
                                             exchangeCells(obj, rightDownObj);
-                                            ss = moveToCell(obj.point.x, obj.point.y);
-                                            ss = moveToCell(rightDownObj.point.x, rightDownObj.point.y);
-                                            return ss;
+                                            updateAgain = moveToCell(obj.point.x, obj.point.y);
+                                            updateAgain = moveToCell(rightDownObj.point.x, rightDownObj.point.y);
+                                            return updateAgain;
                                         }
                                     }
                                 }
@@ -988,30 +983,30 @@ public partial class GameControll : MonoBehaviour
                                     {
                                         blocker = checkIfLineExistBetweentwoCells(leftObj, leftDownObj);
                                     }
-                                    bool blocker5Upwards = false;
+                                    bool blockerUpwards = false;
                                     if ((point.y - 1 >= 0) && (point.x - 1 >= 0))
                                     {
-                                        blocker5Upwards = checkIfLineExistBetweentwoCells(leftObj,
+                                        blockerUpwards = checkIfLineExistBetweentwoCells(leftObj,
                                             FindTileAt(point.x - 1, point.y - 1));
                                     }
                                     bool blockHigher = checkForBlockIfAnyUp(new CellPoint(point.x - 1, point.y + 1));
                                     if (leftObjCell.hasBlock ||
                                         blocker ||
-                                        blocker5Upwards ||
+                                        blockerUpwards ||
                                         leftObj.isLocked ||
                                         blockHigher
                                         )
                                     {
                                         if (lineBelow && blocker)
                                         {
-                                            return ss;
+                                            return updateAgain;
                                         }
                                         else
                                         {
                                             exchangeCells(obj, leftDownObj);
-                                            ss = moveToCell(leftDownObj.point.x, leftDownObj.point.y);
-                                            ss = moveToCell(obj.point.x, obj.point.y);
-                                            return ss;
+                                            updateAgain = moveToCell(leftDownObj.point.x, leftDownObj.point.y);
+                                            updateAgain = moveToCell(obj.point.x, obj.point.y);
+                                            return updateAgain;
                                         }
                                     }
                                 }
@@ -1021,7 +1016,7 @@ public partial class GameControll : MonoBehaviour
                 }
             }
         }
-        return ss;
+        return updateAgain;
     }
 
     /// <summary>
@@ -1032,17 +1027,17 @@ public partial class GameControll : MonoBehaviour
     private bool checkForBlockIfAnyUp(CellPoint point)
     {
         int increment = -1;
-        int tempIncr = point.y;
+        int currentY = point.y;
         CellPoint pointer;
         CellPoint prevPointer = point;
         bool blocker = false;
         while (true)
         {
-            if ((tempIncr + increment) < 0)
+            if ((currentY + increment) < 0)
             {
                 break;
             }
-            pointer = new CellPoint(point.x, tempIncr + increment);
+            pointer = new CellPoint(point.x, currentY + increment);
             ConnectorItem connItem = FindTileAt(pointer);
             GameObject line = FindLineAt(pointer, prevPointer);
             if (connItem.cell.hasBlock ||
@@ -1054,7 +1049,7 @@ public partial class GameControll : MonoBehaviour
                 break;
             }
             prevPointer = pointer;
-            tempIncr = tempIncr + increment;
+            currentY = currentY + increment;
         }
 
         return blocker;
@@ -1069,8 +1064,7 @@ public partial class GameControll : MonoBehaviour
     {
         try
         {
-            ConnectorItem container = tilesArr[point.x, point.y];
-            return container;
+            return tilesArr[point.x, point.y];
         }
         catch (IndexOutOfRangeException)
         {
@@ -1082,8 +1076,7 @@ public partial class GameControll : MonoBehaviour
     {
         try
         {
-            ConnectorItem container = tilesArr[x, y];
-            return container;
+            return tilesArr[x, y];
         }
         catch (IndexOutOfRangeException)
         {
