@@ -14,10 +14,10 @@ public struct CellPoint
 { 
 	public int x;
 	public int y;
-	public CellPoint(int row,int colom)
+	public CellPoint(int column,int row)
 	{
-		x = row;
-		y = colom;
+		x = column;
+		y = row;
 	}
 }
 
@@ -90,11 +90,11 @@ public class ConnectorItem : MonoBehaviour
     /// <summary>
     /// Spawn row above the grid, passed to getPoistion for new tiles.
     /// </summary>
-    private int height = -2;
+    private int spawnRow = -2;
     /// <summary>
     /// Tween duration in seconds for one fall step.
     /// </summary>
-    private float delay = 0.075f;
+    private float fallStepDuration = 0.075f;
     // Connector Item Animation Attribute
 
     #region Check only Point
@@ -117,15 +117,14 @@ public class ConnectorItem : MonoBehaviour
 
     public void updateToSlectedCell(bool normalState)
     {
-        int num = (int)cell.cellType;
+        int tileType = (int)cell.cellType;
 
         // Only plain tiles get their base sprite back; a special keeps its own sprite.
         if((int)SpecialTilesType.NONE == specialType)
         {
-            string path = "RenterixIcons/"+num;
+            string path = "RenterixIcons/"+tileType;
             Sprite tmpSprite = Resources.Load(path, typeof(Sprite)) as Sprite;
-            SpriteRenderer i = spriteRenderer;
-            i.sprite = tmpSprite;
+            spriteRenderer.sprite = tmpSprite;
         }
     }
 
@@ -323,8 +322,7 @@ public class ConnectorItem : MonoBehaviour
 		specialType=(int)SpecialTilesType.NONE;
 		isDouble = 0;
 		isSpecial = false;		
-		SpriteRenderer t = GetComponentInChildren<SpriteRenderer>();
-        t.sprite = null;
+        GetComponentInChildren<SpriteRenderer>().sprite = null;
 	}
 
 	/// <summary>
@@ -348,7 +346,7 @@ public class ConnectorItem : MonoBehaviour
 		}else{
 			TweenParms parms = new TweenParms().Prop("localPosition",pos)
 				.OnComplete(canMoveToGrid);
-			HOTween.To(transform,delay,parms);
+			HOTween.To(transform,fallStepDuration,parms);
         }
     }
 
@@ -363,7 +361,7 @@ public class ConnectorItem : MonoBehaviour
 	{
         nextBombType = 0;
         string val = GameControll.instance.getNewElement();
-        transform.localPosition = GameControll.instance.getPoistion(point.x, height);
+        transform.localPosition = GameControll.instance.getPoistion(point.x, spawnRow);
 
         cell.FnSetRandomCellType(Int32.Parse(val), false);
 		string path = "RenterixIcons/"+val;
@@ -376,13 +374,12 @@ public class ConnectorItem : MonoBehaviour
 		}else{
 			tmpSprite = GameControll.instance.itemSpritesDict[path];
 		}
-		SpriteRenderer i = spriteRenderer;
-		i.sprite = tmpSprite;
-		i.enabled=true;
-        updateToNextGrid(GameControll.instance.getPoistion(point.x, height));
+		spriteRenderer.sprite = tmpSprite;
+		spriteRenderer.enabled=true;
+        updateToNextGrid(GameControll.instance.getPoistion(point.x, spawnRow));
 
         // Overrides the type FnSetRandomCellType just set.
-        if (Int32.Parse(val) == 42)
+        if (Int32.Parse(val) == (int)CellData.TileTypes.townpart)
 		{
 			cell.cellType = CellData.TileTypes.townpart;
 			this.generated = false;
@@ -489,11 +486,9 @@ public class ConnectorItem : MonoBehaviour
 	public void changeToSameType(int type)
 	{
 		cell.cellType = (CellData.TileTypes)type;
-		int num = (int)cell.cellType;
-		string path = "RenterixIcons/"+num;
+		string path = "RenterixIcons/"+(int)cell.cellType;
 		Sprite tmpSprite = Resources.Load(path, typeof(Sprite)) as Sprite;
-		SpriteRenderer i = spriteRenderer;
-		i.sprite = tmpSprite;
+		spriteRenderer.sprite = tmpSprite;
 	}
 
 	/// <summary>
@@ -510,13 +505,13 @@ public class ConnectorItem : MonoBehaviour
             GameControll.instance.updateCollecionObjective((int)cell.cellType);
         }
         nextBombType++;
-		SpriteRenderer t = GetComponentInChildren<SpriteRenderer>();
+		SpriteRenderer itemRenderer = GetComponentInChildren<SpriteRenderer>();
 		string path = "RenterixIcons/"+(int)cell.cellType+"_"+nextBombType;
 		Sprite tmpSprite = Resources.Load(path, typeof(Sprite)) as Sprite;
 		if(tmpSprite!=null)
 		{
-			t.sprite = tmpSprite;
-            GameObject bombAnim = Instantiate(GameControll.instance.animElement) as GameObject;
+			itemRenderer.sprite = tmpSprite;
+            GameObject bombAnim = Instantiate(GameControll.instance.animElement);
             bombAnim.transform.parent = transform;
             bombAnim.transform.localPosition = new Vector3(0, 0, -0.5f);
             bombAnim.transform.localScale = Vector3.one;

@@ -24,7 +24,7 @@ public class LevelIAPpurchasePopupLoader : MonoBehaviour
 	{
 		// Handlers are added here and removed in OnDisable, so purchase and reward credits reach
 		// this popup only while it is enabled.
-		UIManager.OnIAPpurchasePowerUpsEvent += HandleOnLevelPopupSelectionEvent;
+		UIManager.OnIAPpurchasePowerUpsEvent += HandleOnIAPpurchasePowerUpsEvent;
 		SoomlaManager.OnPurchaseSuccessfullyCompletedEvent += HandleOnPurchaseSuccessfullyCompletedEvent;
 		VideoAdsManager.OnPowerUpAwardEvent += HandleOnPowerUpAwardEvent;
 		Debug.LogError ("Rajni : " + UserProfileData.Instance.rajnikanthPowerUpCount);
@@ -41,7 +41,7 @@ public class LevelIAPpurchasePopupLoader : MonoBehaviour
 	/// </summary>	
 	private void OnDisable ()
 	{
-		UIManager.OnIAPpurchasePowerUpsEvent -= HandleOnLevelPopupSelectionEvent;
+		UIManager.OnIAPpurchasePowerUpsEvent -= HandleOnIAPpurchasePowerUpsEvent;
 		SoomlaManager.OnPurchaseSuccessfullyCompletedEvent -= HandleOnPurchaseSuccessfullyCompletedEvent;
 		VideoAdsManager.OnPowerUpAwardEvent -= HandleOnPowerUpAwardEvent;
 	}
@@ -49,19 +49,19 @@ public class LevelIAPpurchasePopupLoader : MonoBehaviour
 	/// <summary>
 	/// Handles the on purchase successfully completed event.
 	/// </summary>
-	/// <param name="obj">Object.</param>
-	private void HandleOnPurchaseSuccessfullyCompletedEvent (string obj)
+	/// <param name="itemId">Item id.</param>
+	private void HandleOnPurchaseSuccessfullyCompletedEvent (string itemId)
 	{
 		// The popup is hidden before crediting, and the product id must match one of the three
 		// strings exactly; any other id still refreshes the counters and saves, but adds nothing.
 		levelPopup.SetActive (false);
-		if (obj.Equals ("rajnikanth_powerup")) {
+		if (itemId.Equals ("rajnikanth_powerup")) {
 			GameObject.Find ("ToastMessageHandler").GetComponent<ToastMessageHandler> ().SetToastMessage ("Toast.PowerUpsAdded");
 			UserProfileData.Instance.rajnikanthPowerUpCount += ConfigData.Instance.inAppPurchase.inAppRajniPowerUpReward;
-		} else if (obj.Equals ("sachin_powerup")) {
+		} else if (itemId.Equals ("sachin_powerup")) {
 			GameObject.Find ("ToastMessageHandler").GetComponent<ToastMessageHandler> ().SetToastMessage ("Toast.PowerUpsAdded");
 			UserProfileData.Instance.sachinPowerUpCount += ConfigData.Instance.inAppPurchase.inAppSachinPowerUpReward;
-		} else if (obj.Equals ("salmankhan_powerup")) {
+		} else if (itemId.Equals ("salmankhan_powerup")) {
 			GameObject.Find ("ToastMessageHandler").GetComponent<ToastMessageHandler> ().SetToastMessage ("Toast.PowerUpsAdded");
 			UserProfileData.Instance.salmanKhanPowerUpCount += ConfigData.Instance.inAppPurchase.inAppSalmanPowerUpReward;
 		}
@@ -73,20 +73,20 @@ public class LevelIAPpurchasePopupLoader : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Handles the on level popup selection event.
+	/// Handles the on IAP purchase power ups event.
 	/// </summary>
-	/// <param name="obj">Object.</param>
-	private void HandleOnLevelPopupSelectionEvent (int obj)
+	/// <param name="powerUpType">Power up type.</param>
+	private void HandleOnIAPpurchasePowerUpsEvent (int powerUpType)
 	{
-		Debug.LogError ("Inside Handle On Level Popup SelectionEvent OBJ ::: " + obj);
-		StartCoroutine (HandleIAPopup (obj));
+		Debug.LogError ("Inside Handle On Level Popup SelectionEvent OBJ ::: " + powerUpType);
+		StartCoroutine (HandleIAPopup (powerUpType));
 	}
 	
 	/// <summary>
 	/// Handles the IAL popup event.
 	/// </summary>
-	/// <param name="obj">Object.</param>
-	private IEnumerator HandleIAPopup (int obj)
+	/// <param name="powerUpType">Power up type.</param>
+	private IEnumerator HandleIAPopup (int powerUpType)
 	{
 		// The short delay lets the tap animation finish first. If the popup is already open by
 		// then, the request is dropped.
@@ -95,17 +95,17 @@ public class LevelIAPpurchasePopupLoader : MonoBehaviour
 			levelPopup.SetActive (true);
 			levelPopup.GetComponentInChildren<Animator> ().SetTrigger ("Show");
 			for (int i = 0; i < powerUpImages.Length; i++) {
-				// obj runs from 1 to 3 while the arrays start at 0, so obj 2 shows entry 1. Any
-				// other obj hides every entry, and PowerUpPack and HandleOnPowerUpAwardEvent then
+				// powerUpType runs from 1 to 3 while the arrays start at 0, so powerUpType 2 shows entry 1. Any
+				// other powerUpType hides every entry, and PowerUpPack and HandleOnPowerUpAwardEvent then
 				// credit nothing.
-				if (i == obj - 1) {
+				if (i == powerUpType - 1) {
 					powerUpImages [i].SetActive (true);
 				} else {
 					powerUpImages [i].SetActive (false);
 				}
 			}
 			for (int i = 0; i < videoAdsPowerUpimages.Length; i++) {
-				if (i == obj - 1) {
+				if (i == powerUpType - 1) {
 					videoAdsPowerUpimages [i].SetActive (true);
 				} else {
 					videoAdsPowerUpimages [i].SetActive (false);
@@ -115,7 +115,7 @@ public class LevelIAPpurchasePopupLoader : MonoBehaviour
 			Debug.LogError ("Soomla - Rajni  MarketPrice&Currency : " + (IAPAssets.RAJNI_POWERUP.PurchaseType as Soomla.Store.PurchaseWithMarket).MarketItem.MarketPriceAndCurrency);
 			Debug.LogError ("Soomla - Sachin MarketPrice&Currency : " + (IAPAssets.SACHIN_POWERUP.PurchaseType as Soomla.Store.PurchaseWithMarket).MarketItem.MarketPriceAndCurrency);
 			Debug.LogError ("Soomla - Salman MarketPrice&Currency : " + (IAPAssets.SALMAN_POWERUP.PurchaseType as Soomla.Store.PurchaseWithMarket).MarketItem.MarketPriceAndCurrency);
-			if (obj == 1) {
+			if (powerUpType == (int)Constants.PowerUpType.RANDOM) {
 				try {
 					Dictionary<String,String> flurryDict = new Dictionary<string, string> ();
 					flurryDict.Add ("DeviceID", SystemInfo.deviceUniqueIdentifier);
@@ -135,7 +135,7 @@ public class LevelIAPpurchasePopupLoader : MonoBehaviour
 				}
 				inappPrice.text = price;
 				inappMultiplier.text = "X " + ConfigData.Instance.inAppPurchase.inAppRajniPowerUpReward;
-			} else if (obj == 2) {
+			} else if (powerUpType == (int)Constants.PowerUpType.HAMMER) {
 				try {
 					Dictionary<String,String> flurryDict = new Dictionary<string, string> ();
 					flurryDict.Add ("DeviceID", SystemInfo.deviceUniqueIdentifier);
@@ -151,7 +151,7 @@ public class LevelIAPpurchasePopupLoader : MonoBehaviour
 				}
 				inappPrice.text = price;
 				inappMultiplier.text = "X " + ConfigData.Instance.inAppPurchase.inAppSachinPowerUpReward;
-			} else if (obj == 3) {
+			} else if (powerUpType == (int)Constants.PowerUpType.BOMB) {
 				try {
 					Dictionary<String,String> flurryDict = new Dictionary<string, string> ();
 					flurryDict.Add ("DeviceID", SystemInfo.deviceUniqueIdentifier);
@@ -242,20 +242,20 @@ public class LevelIAPpurchasePopupLoader : MonoBehaviour
 	/// <summary>
 	/// Handles the on power up award event.
 	/// </summary>
-	/// <param name="obj">Object.</param>
-	private void HandleOnPowerUpAwardEvent (int obj)
+	/// <param name="reward">Reward.</param>
+	private void HandleOnPowerUpAwardEvent (int reward)
 	{
 		// The reward amount comes from the event, and like a purchase it goes to the pack whose
 		// image is active.
 		if (powerUpImages [0].activeSelf) {
 			GameObject.Find ("ToastMessageHandler").GetComponent<ToastMessageHandler> ().SetToastMessage ("Toast.PowerUpsAdded");
-			UserProfileData.Instance.rajnikanthPowerUpCount += obj;
+			UserProfileData.Instance.rajnikanthPowerUpCount += reward;
 		} else if (powerUpImages [1].activeSelf) {
 			GameObject.Find ("ToastMessageHandler").GetComponent<ToastMessageHandler> ().SetToastMessage ("Toast.PowerUpsAdded");
-			UserProfileData.Instance.sachinPowerUpCount += obj;
+			UserProfileData.Instance.sachinPowerUpCount += reward;
 		} else if (powerUpImages [2].activeSelf) {
 			GameObject.Find ("ToastMessageHandler").GetComponent<ToastMessageHandler> ().SetToastMessage ("Toast.PowerUpsAdded");
-			UserProfileData.Instance.salmanKhanPowerUpCount += obj;
+			UserProfileData.Instance.salmanKhanPowerUpCount += reward;
 		}
 		GameObject.FindWithTag ("Rajini").GetComponent<Text> ().text = "" + UserProfileData.Instance.rajnikanthPowerUpCount;
 		GameObject.FindWithTag ("Sachin").GetComponent<Text> ().text = "" + UserProfileData.Instance.sachinPowerUpCount;

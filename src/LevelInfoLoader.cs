@@ -94,8 +94,8 @@ public class LevelInfoLoader : MonoBehaviour
 	/// <summary>
 	/// Handles the on level popup selection event.
 	/// </summary>
-	/// <param name="obj">Object.</param>
-	private void HandleOnLevelPopupSelectionEvent (int obj)
+	/// <param name="levelNo">Level no.</param>
+	private void HandleOnLevelPopupSelectionEvent (int levelNo)
 	{
 		// A second selection while either popup is open is ignored.
 		if (levelPopup1.activeSelf || levelPopup2.activeSelf)
@@ -135,33 +135,33 @@ public class LevelInfoLoader : MonoBehaviour
 				popup1TargetScore.GetComponentInChildren<Text> ().text = "" + GameControll.instance.currentScore;
 			}
 			
-			List<CollectObstacles> goalsCount = LevelData.Instance.objectives.collectObstacles;
-			if (goalsCount.Count == 1) {
+			List<CollectObstacles> goals = LevelData.Instance.objectives.collectObstacles;
+			if (goals.Count == 1) {
 				// ItemID 24 fills the first goal slot and 37 the second. A single goal with any
 				// other id leaves both slots as they were.
-				if (goalsCount [0].ItemID == 24) {
+				if (goals [0].ItemID == 24) {
 					popup1Goal1.SetActive (true);
 					popup1Goal2.SetActive (false);
 					if (GameObject.Find ("[ FSM State ]").GetComponent<FSMState> ().currentScreenCode == 2) {
-						popup1Goal1.GetComponentInChildren<Text> ().text = "" + goalsCount [0].Amount;
+						popup1Goal1.GetComponentInChildren<Text> ().text = "" + goals [0].Amount;
 					} else if (GameObject.Find ("[ FSM State ]").GetComponent<FSMState> ().currentScreenCode == 1) {
 						// With no live objective texts left, every goal counts as met and shows
 						// "amount/amount", for example "5/5".
 						if (GameControll.instance.objecivesArray.Count == 0) {
-							popup1Goal1.GetComponentInChildren<Text> ().text = goalsCount [0].Amount + "/" + goalsCount [0].Amount;
+							popup1Goal1.GetComponentInChildren<Text> ().text = goals [0].Amount + "/" + goals [0].Amount;
 						} else {
 							Text goalText1 = (Text)GameControll.instance.objecivesArray [0];
 							popup1Goal1.GetComponentInChildren<Text> ().text = goalText1.text;
 						}
 					}
-				} else if (goalsCount [0].ItemID == 37) {
+				} else if (goals [0].ItemID == 37) {
 					popup1Goal1.SetActive (false);
 					popup1Goal2.SetActive (true);
 					if (GameObject.Find ("[ FSM State ]").GetComponent<FSMState> ().currentScreenCode == 2) {
-						popup1Goal2.GetComponentInChildren<Text> ().text = "" + goalsCount [0].Amount;
+						popup1Goal2.GetComponentInChildren<Text> ().text = "" + goals [0].Amount;
 					} else if (GameObject.Find ("[ FSM State ]").GetComponent<FSMState> ().currentScreenCode == 1) {
 						if (GameControll.instance.objecivesArray.Count == 0) {
-							popup1Goal2.GetComponentInChildren<Text> ().text = goalsCount [0].Amount + "/" + goalsCount [0].Amount;
+							popup1Goal2.GetComponentInChildren<Text> ().text = goals [0].Amount + "/" + goals [0].Amount;
 						} else {
 							Text goalText2 = (Text)GameControll.instance.objecivesArray [0];
 							popup1Goal2.GetComponentInChildren<Text> ().text = goalText2.text;
@@ -174,8 +174,8 @@ public class LevelInfoLoader : MonoBehaviour
 				popup1Goal1.SetActive (true);
 				popup1Goal2.SetActive (true);
 				if (GameObject.Find ("[ FSM State ]").GetComponent<FSMState> ().currentScreenCode == 2) {
-					popup1Goal1.GetComponentInChildren<Text> ().text = "" + goalsCount [0].Amount;
-					popup1Goal2.GetComponentInChildren<Text> ().text = "" + goalsCount [1].Amount;
+					popup1Goal1.GetComponentInChildren<Text> ().text = "" + goals [0].Amount;
+					popup1Goal2.GetComponentInChildren<Text> ().text = "" + goals [1].Amount;
 				} else if (GameObject.Find ("[ FSM State ]").GetComponent<FSMState> ().currentScreenCode == 1) {
 					Text goalText1 = (Text)GameControll.instance.objecivesArray [0];
 					popup1Goal1.GetComponentInChildren<Text> ().text = goalText1.text;
@@ -230,16 +230,16 @@ public class LevelInfoLoader : MonoBehaviour
 				popup2TargetScore.SetActive(false);
 			}
 			
-			List<CollectObstacles> goalsCount = LevelData.Instance.objectives.collectObstacles;
+			List<CollectObstacles> goals = LevelData.Instance.objectives.collectObstacles;
 			// Goals with two entries fill both slots. One entry picks the slot by ItemID, just
 			// like popup1.
-			if (goalsCount.Count == 2) {
+			if (goals.Count == 2) {
 				popup2Goal1.SetActive (true);
 				popup2Goal2.SetActive (true);
 				Debug.LogError("Only Obsatacles 2");
 				if (GameObject.Find ("[ FSM State ]").GetComponent<FSMState> ().currentScreenCode == 2) {
-					popup2Goal1.GetComponentInChildren<Text> ().text = "" + goalsCount [0].Amount;
-					popup2Goal2.GetComponentInChildren<Text> ().text = "" + goalsCount [1].Amount;
+					popup2Goal1.GetComponentInChildren<Text> ().text = "" + goals [0].Amount;
+					popup2Goal2.GetComponentInChildren<Text> ().text = "" + goals [1].Amount;
 				} else if (GameObject.Find ("[ FSM State ]").GetComponent<FSMState> ().currentScreenCode == 1) {
 					Text goalText1 = (Text)GameControll.instance.objecivesArray [0];
 					popup2Goal1.GetComponentInChildren<Text> ().text = goalText1.text;
@@ -251,13 +251,13 @@ public class LevelInfoLoader : MonoBehaviour
 						popup2GoalsText.GetComponent<Text>().text =  LocalizationManager.instance.GetWord(PlayerPrefs.GetString ("SLanguageL"), "Map.YouFailed");
 					}
 				}
-			} else if (goalsCount.Count == 1) {
+			} else if (goals.Count == 1) {
 				Debug.LogError("Only Obsatacles 1");
-				if (goalsCount [0].ItemID == 24) {
+				if (goals [0].ItemID == 24) {
 					popup2Goal1.SetActive (true);
 					popup2Goal2.SetActive (false);
 					if (GameObject.Find ("[ FSM State ]").GetComponent<FSMState> ().currentScreenCode == 2) {
-						popup2Goal1.GetComponentInChildren<Text> ().text = "" + goalsCount [0].Amount;
+						popup2Goal1.GetComponentInChildren<Text> ().text = "" + goals [0].Amount;
 					} else if (GameObject.Find ("[ FSM State ]").GetComponent<FSMState> ().currentScreenCode == 1) {
 						// On the result screen, index 0 must exist in objecivesArray; unlike
 						// popup1, the empty case is not checked here.
@@ -269,11 +269,11 @@ public class LevelInfoLoader : MonoBehaviour
 							popup2GoalsText.GetComponent<Text>().text =  LocalizationManager.instance.GetWord(PlayerPrefs.GetString ("SLanguageL"), "Map.YouFailed");
 						}
 					}
-				} else if (goalsCount [0].ItemID == 37) {
+				} else if (goals [0].ItemID == 37) {
 					popup2Goal1.SetActive (false);
 					popup2Goal2.SetActive (true);
 					if (GameObject.Find ("[ FSM State ]").GetComponent<FSMState> ().currentScreenCode == 2) {
-						popup2Goal2.GetComponentInChildren<Text> ().text = "" + goalsCount [0].Amount;
+						popup2Goal2.GetComponentInChildren<Text> ().text = "" + goals [0].Amount;
 					} else if (GameObject.Find ("[ FSM State ]").GetComponent<FSMState> ().currentScreenCode == 1) {
 						Text goalText1 = (Text)GameControll.instance.objecivesArray [0];
 						popup2Goal2.GetComponentInChildren<Text> ().text = goalText1.text;

@@ -21,14 +21,14 @@ public class LevelOutofMovesLoader : MonoBehaviour
 		
 		void OnEnable()
 		{
-				GameControll.OnOutOfMovesPopupEvent += HandleOnLevelPopupSelectionEvent;
+				GameControll.OnOutOfMovesPopupEvent += HandleOnOutOfMovesPopupEvent;
 				SoomlaManager.OnPurchaseSuccessfullyCompletedEvent += HandleOnPurchaseSuccessfullyCompletedEvent;	
 				VideoAdsManager.OnMovesTimeAwardEvent+=HandleVideoAdsSuccessfullyShownEvent;
 		}
 		
 		void OnDisable()
 		{
-				GameControll.OnOutOfMovesPopupEvent -= HandleOnLevelPopupSelectionEvent;
+				GameControll.OnOutOfMovesPopupEvent -= HandleOnOutOfMovesPopupEvent;
 				SoomlaManager.OnPurchaseSuccessfullyCompletedEvent -= HandleOnPurchaseSuccessfullyCompletedEvent;
 				VideoAdsManager.OnMovesTimeAwardEvent-=HandleVideoAdsSuccessfullyShownEvent;
 				
@@ -37,16 +37,16 @@ public class LevelOutofMovesLoader : MonoBehaviour
 		/// <summary>
 		/// Any completed purchase closes the popup; only the two extra packs raise the award event.
 		/// </summary>
-		void HandleOnPurchaseSuccessfullyCompletedEvent (string obj)
+		void HandleOnPurchaseSuccessfullyCompletedEvent (string itemId)
 		{
 				levelPopup.SetActive(false);
-				if(obj.Equals("extra_moves"))
+				if(itemId.Equals("extra_moves"))
 				{
 						GameObject.Find("ToastMessageHandler").GetComponent<ToastMessageHandler>().SetToastMessage("Toast.PowerUpsAdded");
 						if(OnExtraMovesTimeAwardedEvent!=null)
 								OnExtraMovesTimeAwardedEvent(ConfigData.Instance.inAppPurchase.inAppExtraMovesReward);
 				}
-				else if(obj.Equals("extra_time"))
+				else if(itemId.Equals("extra_time"))
 				{
 						if(OnExtraMovesTimeAwardedEvent!=null)
 								OnExtraMovesTimeAwardedEvent(ConfigData.Instance.inAppPurchase.inAppExtraTimeReward);
@@ -60,15 +60,15 @@ public class LevelOutofMovesLoader : MonoBehaviour
 				levelPopup.SetActive(false);
 		}
 
-		void HandleOnLevelPopupSelectionEvent (int obj)
+		void HandleOnOutOfMovesPopupEvent (int popupType)
 		{
-				StartCoroutine(ShowOutOfMovesPopup(obj));
+				StartCoroutine(ShowOutOfMovesPopup(popupType));
 		}
 
 		/// <summary>
 		/// Waits one second before showing the popup so the board can settle first.
 		/// </summary>
-		IEnumerator ShowOutOfMovesPopup(int obj)
+		IEnumerator ShowOutOfMovesPopup(int popupType)
 		{
 				yield return new WaitForSeconds(1f);
 				levelPopup.SetActive(true);
@@ -76,7 +76,7 @@ public class LevelOutofMovesLoader : MonoBehaviour
 				
 				// 1 selects the moves texts and price, 2 the time texts; any other value shows the
 				// popup with the previous texts.
-				if(obj.Equals(1))
+				if(popupType.Equals(1))
 				{
 						popupOutOfmovesText.text=LocalizationManager.instance.GetWord(PlayerPrefs.GetString("SLanguageL"),"OutofMoves");
 				
@@ -108,7 +108,7 @@ public class LevelOutofMovesLoader : MonoBehaviour
 						inappRewardAmount.text=string.Empty + ConfigData.Instance.inAppPurchase.inAppExtraMovesReward+LocalizationManager.instance.GetWord(PlayerPrefs.GetString("SLanguageL"),"Map.MovesText");
 						
 				}
-				else if(obj.Equals(2))
+				else if(popupType.Equals(2))
 				{
 						popupOutOfmovesText.text=LocalizationManager.instance.GetWord(PlayerPrefs.GetString("SLanguageL"),"OutofTime");
 				

@@ -25,16 +25,16 @@ public class LevelSucceedLoader : MonoBehaviour
 		
 		void OnEnable()
 		{
-				GameControll.OnLevelSucceedPopupEvent +=HandleOnLevelPopupSelectionEvent;	
+				GameControll.OnLevelSucceedPopupEvent +=HandleOnLevelSucceedPopupEvent;	
 		}
 		
 		void OnDisable()
 		{
-				GameControll.OnLevelSucceedPopupEvent -=HandleOnLevelPopupSelectionEvent;
+				GameControll.OnLevelSucceedPopupEvent -=HandleOnLevelSucceedPopupEvent;
 		}
 		
 
-		void HandleOnLevelPopupSelectionEvent ()
+		void HandleOnLevelSucceedPopupEvent ()
 		{    
 				StartCoroutine(ShowLevelSucceedPopup());
 		    	

@@ -114,15 +114,15 @@ public class LocalizationManager : MonoBehaviour
 		xmlDoc.Load (reader);
 
 		int tagsLenth = tags.Length;
-		for (int count = 0; count < tagsLenth; count++) {
-			languages.Add (tags[count], new Dictionary<string, string> ());
+		for (int tagIndex = 0; tagIndex < tagsLenth; tagIndex++) {
+			languages.Add (tags[tagIndex], new Dictionary<string, string> ());
 
 			// Words come from elements named after each tag under the root "Data". Each needs
 			// "Key" and "Word" attributes; a repeated Key throws from Dictionary.Add.
-			XmlNodeList wordList = xmlDoc ["Data"].GetElementsByTagName (tags[count]);
-			for (int item = 0; item < wordList.Count; item++) {
-				languages [tags[count]].
-				Add (wordList [item].Attributes ["Key"].Value,wordList [item].Attributes ["Word"].Value);
+			XmlNodeList wordList = xmlDoc ["Data"].GetElementsByTagName (tags[tagIndex]);
+			for (int wordIndex = 0; wordIndex < wordList.Count; wordIndex++) {
+				languages [tags[tagIndex]].
+				Add (wordList [wordIndex].Attributes ["Key"].Value,wordList [wordIndex].Attributes ["Word"].Value);
 			}
 				
 		}

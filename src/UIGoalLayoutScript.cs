@@ -165,88 +165,88 @@ public class UIGoalLayoutScript : MonoBehaviour {
                         // absolute size, for example 1080 by 447 here.
                         cell.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 
-                        foreach (Transform gloab in cell)
+                        foreach (Transform topPanelChild in cell)
                         {
-                            if (gloab.name.Equals("Panel"))
+                            if (topPanelChild.name.Equals("Panel"))
                             {
                                 //Panel
-                                gloab.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 0.613f);
-                                gloab.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 0.613f);
-                                gloab.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, 345);
-                                gloab.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+                                topPanelChild.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 0.613f);
+                                topPanelChild.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 0.613f);
+                                topPanelChild.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, 345);
+                                topPanelChild.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
  								// The top bar sprite is swapped only in this band. A null topBar
  								// leaves the Image with no sprite.
- 								gloab.GetComponent<Image>().sprite = topBar;
+ 								topPanelChild.GetComponent<Image>().sprite = topBar;
 
-                                foreach (Transform panelElements in gloab)
+                                foreach (Transform panelElement in topPanelChild)
                                 {
 
-                                    if (panelElements.name.Equals("LevelNo"))
+                                    if (panelElement.name.Equals("LevelNo"))
                                     {
                                         //LevelNo
-                                        panelElements.GetComponent<RectTransform>().anchorMin = new Vector2(0.9303704f, 0.9126086f);
-                                        panelElements.GetComponent<RectTransform>().anchorMax = new Vector2(0.9303704f, 0.9126086f);
-                                        panelElements.GetComponent<RectTransform>().sizeDelta = new Vector2(120, 80);
-                                        panelElements.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+                                        panelElement.GetComponent<RectTransform>().anchorMin = new Vector2(0.9303704f, 0.9126086f);
+                                        panelElement.GetComponent<RectTransform>().anchorMax = new Vector2(0.9303704f, 0.9126086f);
+                                        panelElement.GetComponent<RectTransform>().sizeDelta = new Vector2(120, 80);
+                                        panelElement.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
                                     }
-                                    else if (panelElements.name.Equals("SettingsButton"))
+                                    else if (panelElement.name.Equals("SettingsButton"))
                                     {
                                         //SettingsButton
-                                        panelElements.GetComponent<RectTransform>().anchorMin = new Vector2(0.8980001f, 0.5641015f);
-                                        panelElements.GetComponent<RectTransform>().anchorMax = new Vector2(0.8980001f, 0.5641015f);
-                                        panelElements.GetComponent<RectTransform>().sizeDelta = new Vector2(160, 140);
-                                        panelElements.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+                                        panelElement.GetComponent<RectTransform>().anchorMin = new Vector2(0.8980001f, 0.5641015f);
+                                        panelElement.GetComponent<RectTransform>().anchorMax = new Vector2(0.8980001f, 0.5641015f);
+                                        panelElement.GetComponent<RectTransform>().sizeDelta = new Vector2(160, 140);
+                                        panelElement.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
                                     }
-                                    else if (panelElements.name.Equals("MovesTimeValue"))
+                                    else if (panelElement.name.Equals("MovesTimeValue"))
                                     {
                                         //MovesTimeValue
-                                        panelElements.GetComponent<RectTransform>().anchorMin = new Vector2(0.1042222f, 0.5471014f);
-                                        panelElements.GetComponent<RectTransform>().anchorMax = new Vector2(0.1042222f, 0.5471014f);
-                                        panelElements.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 80);
-                                        panelElements.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+                                        panelElement.GetComponent<RectTransform>().anchorMin = new Vector2(0.1042222f, 0.5471014f);
+                                        panelElement.GetComponent<RectTransform>().anchorMax = new Vector2(0.1042222f, 0.5471014f);
+                                        panelElement.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 80);
+                                        panelElement.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 
                                         // The font size is fixed alongside the smaller 100 by 80
                                         // box, so the value fits the narrower slot.
-                                        panelElements.transform.GetComponent<Text>().fontSize = 50;
+                                        panelElement.transform.GetComponent<Text>().fontSize = 50;
 
                                     }
-                                    else if (panelElements.name.Equals("MovesTimeIm"))
+                                    else if (panelElement.name.Equals("MovesTimeIm"))
                                     {
                                         //MovesTimeIm
-                                        panelElements.GetComponent<RectTransform>().anchorMin = new Vector2(0.03948147f, 0.3378986f);
+                                        panelElement.GetComponent<RectTransform>().anchorMin = new Vector2(0.03948147f, 0.3378986f);
                                         // Here anchorMin and anchorMax differ, so this image
                                         // stretches with its parent. No sizeDelta is set, so the
                                         // existing offsets are kept relative to those anchors.
-                                        panelElements.GetComponent<RectTransform>().anchorMax = new Vector2(0.1795926f, 0.7815073f);
-                                        panelElements.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+                                        panelElement.GetComponent<RectTransform>().anchorMax = new Vector2(0.1795926f, 0.7815073f);
+                                        panelElement.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
                                     }
-                                    else if (panelElements.name.Equals("LvlIm"))
+                                    else if (panelElement.name.Equals("LvlIm"))
                                     {
                                         //		LvlIm
-                                        panelElements.GetComponent<RectTransform>().anchorMin = new Vector2(0.794f, 0.8083223f);
+                                        panelElement.GetComponent<RectTransform>().anchorMin = new Vector2(0.794f, 0.8083223f);
                                         // This element stretches the same way. Its top edge is
                                         // anchored to the parent's top at y = 1.
-                                        panelElements.GetComponent<RectTransform>().anchorMax = new Vector2(0.924f, 1f);
-                                        panelElements.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+                                        panelElement.GetComponent<RectTransform>().anchorMax = new Vector2(0.924f, 1f);
+                                        panelElement.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
                                     }
-                                    else if (panelElements.name.Equals("ScoreBar"))
+                                    else if (panelElement.name.Equals("ScoreBar"))
                                     {
                                         //		ScoreBar
-                                        panelElements.gameObject.GetComponent<RectTransform>().anchorMin = new Vector2(0.503f, 0.3176956f);
-                                        panelElements.gameObject.GetComponent<RectTransform>().anchorMax = new Vector2(0.503f, 0.3176956f);
-                                        panelElements.GetComponent<RectTransform>().sizeDelta = new Vector2(585, 66);
-                                        panelElements.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+                                        panelElement.gameObject.GetComponent<RectTransform>().anchorMin = new Vector2(0.503f, 0.3176956f);
+                                        panelElement.gameObject.GetComponent<RectTransform>().anchorMax = new Vector2(0.503f, 0.3176956f);
+                                        panelElement.GetComponent<RectTransform>().sizeDelta = new Vector2(585, 66);
+                                        panelElement.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
                                     }
                                 }
                             }
-                            else if (gloab.name.Equals("GoalsPanel"))
+                            else if (topPanelChild.name.Equals("GoalsPanel"))
                             {
                                 // GoalsPanel is a child of TopPanel, so its anchor is a fraction
                                 // of the 1080 by 447 top bar, not of the screen.
-                                gloab.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 0.15666f);
-                                gloab.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 0.15666f);
-                                gloab.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, 140);
-                                gloab.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+                                topPanelChild.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 0.15666f);
+                                topPanelChild.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 0.15666f);
+                                topPanelChild.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, 140);
+                                topPanelChild.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
                             }
                         }
                     }

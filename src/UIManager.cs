@@ -93,14 +93,14 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// num 1, 2 and 3 select the Rajini, Sachin and Salman glow; the other glows are switched off.
-	/// Any other num leaves every glow as it is.
+	/// powerUpType 1, 2 and 3 select the Rajini, Sachin and Salman glow; the other glows are switched off.
+	/// Any other powerUpType leaves every glow as it is.
 	/// </summary>
-	void HandleOnPowerUpSelectedEvent (int num, bool enable)
+	void HandleOnPowerUpSelectedEvent (int powerUpType, bool enable)
 	{
 		foreach (Transform obj in this.powerUpGlowObjects)
 		{
-			if (num == 1)
+			if (powerUpType == (int)Constants.PowerUpType.RANDOM)
 			{
 				if (obj.name.Contains ("Rajini"))
 				{
@@ -112,7 +112,7 @@ public class UIManager : MonoBehaviour
 				}
 			}
 
-			if (num == 2)
+			if (powerUpType == (int)Constants.PowerUpType.HAMMER)
 			{
 				if (obj.name.Contains ("Sachin")) 
 				{
@@ -124,7 +124,7 @@ public class UIManager : MonoBehaviour
 				}
 			}
 
-			if (num == 3)
+			if (powerUpType == (int)Constants.PowerUpType.BOMB)
 			{
 				if(obj.name.Contains("Salman"))
 				{
@@ -401,8 +401,8 @@ public class UIManager : MonoBehaviour
 		{
 			// Play counts are kept as strings, so they are parsed, incremented and written back,
 			// e.g. "3" becomes "4". The first play of a level stores "1".
-			int num = Convert.ToInt16(UserProfileData.Instance.numOfTimesLvlPlayedDict[LevelData.Instance.levelName.Split()[1]])+1;
-			UserProfileData.Instance.numOfTimesLvlPlayedDict[LevelData.Instance.levelName.Split()[1]] = num.ToString();
+			int timesPlayed = Convert.ToInt16(UserProfileData.Instance.numOfTimesLvlPlayedDict[LevelData.Instance.levelName.Split()[1]])+1;
+			UserProfileData.Instance.numOfTimesLvlPlayedDict[LevelData.Instance.levelName.Split()[1]] = timesPlayed.ToString();
 		}
 		// The count is updated before this event, so the logged value includes the current play.
 		try
