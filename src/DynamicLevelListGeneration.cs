@@ -142,7 +142,7 @@ public class DynamicLevelListGeneration : MonoBehaviour
         if (container.activeSelf) {
             for (int i = 0; i < levelNames.Count; i++)
             {                
-                newItem[i] = Instantiate(levelPrefab) as GameObject;
+                newItem[i] = Instantiate(levelPrefab);
                 newItem[i].GetComponentInChildren<Text>().text = levelNames[i];
                 // Names are city plus index, e.g. "London0".
                 newItem[i].name = cityName + i;

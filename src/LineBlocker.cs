@@ -26,12 +26,12 @@ public class LineBlocker : MonoBehaviour {
 			}
 			type=type+1;
 			
-			SpriteRenderer sprite = this.GetComponent<SpriteRenderer>();
+			SpriteRenderer spriteRenderer = this.GetComponent<SpriteRenderer>();
 		string path = "AliIcons/LineBlock"+type;
-		Sprite tempSprite = Resources.Load(path , typeof(Sprite)) as Sprite;
-		if(tempSprite != null)
+		Sprite nextSprite = Resources.Load(path , typeof(Sprite)) as Sprite;
+		if(nextSprite != null)
 		{
-			sprite.sprite = tempSprite;
+			spriteRenderer.sprite = nextSprite;
 			return false;
 		}
 		else

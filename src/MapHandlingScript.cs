@@ -16,8 +16,8 @@ public class MapHandlingScript : MonoBehaviour {
 		int preScNo;
 		bool isLastInputProcessed=true;
 
-		Vector3 pos1;
-		Vector3 pos2;
+		Vector3 swipeStartPos;
+		Vector3 swipeEndPos;
 		int totalLevels;
 		LevelManager levelManager;
 		
@@ -82,14 +82,14 @@ public class MapHandlingScript : MonoBehaviour {
 						switch(Event.current.type) {
 								case EventType.MouseDown:
 								{
-										pos1 = new Vector3(Input.mousePosition.x,Input.mousePosition.y-Screen.height,Input.mousePosition.z);
+										swipeStartPos = new Vector3(Input.mousePosition.x,Input.mousePosition.y-Screen.height,Input.mousePosition.z);
 										break;
 								}
 								case EventType.MouseUp:
 								{
-										pos2 = new Vector3(Input.mousePosition.x,Input.mousePosition.y-Screen.height,Input.mousePosition.z);
+										swipeEndPos = new Vector3(Input.mousePosition.x,Input.mousePosition.y-Screen.height,Input.mousePosition.z);
 										
-										string swipeDir=Swipe.CalculateDirectionMap(pos1,pos2);
+										string swipeDir=Swipe.CalculateDirectionMap(swipeStartPos,swipeEndPos);
 										switch(swipeDir)
 										{
 												// A left swipe moves forward one screen, stopping at
@@ -113,8 +113,7 @@ public class MapHandlingScript : MonoBehaviour {
 												// Without a clear direction the bar steps toward the
 												// current screen; preScNo stays the same.
 												default :
-														Vector3 temp= pos1-pos2;
-														if(temp.x > 0f){
+														if((swipeStartPos-swipeEndPos).x > 0f){
 														
 																StartCoroutine(MoveRight());
 														}else{
@@ -159,8 +158,8 @@ public class MapHandlingScript : MonoBehaviour {
 				
 				// On first launch the tutorial panel shows again on return to screen 0, but only
 				// when the language and level popups are closed.
-				if(preScNo==0 &&  UserProfileData.Instance .isFirstLaunch && !((LevelInfoLoader)GameObject.Find("LevelMap Main Camera").GetComponent<LevelInfoLoader>()).languageSelectionPanel.activeSelf 
-				   && !((LevelInfoLoader)GameObject.Find("LevelMap Main Camera").GetComponent<LevelInfoLoader>()).levelPopup2.activeSelf)
+				if(preScNo==0 &&  UserProfileData.Instance .isFirstLaunch && !GameObject.Find("LevelMap Main Camera").GetComponent<LevelInfoLoader>().languageSelectionPanel.activeSelf 
+				   && !GameObject.Find("LevelMap Main Camera").GetComponent<LevelInfoLoader>().levelPopup2.activeSelf)
 				{
 						GameObject.Find("LevelMap Main Camera").GetComponent<LevelInfoLoader>().tutorialPanel.SetActive(true);
 				}

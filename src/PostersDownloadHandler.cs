@@ -68,10 +68,10 @@ public class PostersDownloadHandler : MonoBehaviour {
 
 			// Server entries map in order to Poster 4, 5 and so on. This numbering must match the
 			// fallback loop above.
-			int _tempIndex=4;
+			int posterNumber=4;
 			foreach (Dictionary<string,string> postersDict in responseList) {
-				StartCoroutine (LoadImages ("http://posters.example/" + postersDict ["poster_image_fn"], "Poster "+_tempIndex));
-				_tempIndex++;
+				StartCoroutine (LoadImages ("http://posters.example/" + postersDict ["poster_image_fn"], "Poster "+posterNumber));
+				posterNumber++;
 			}
 		}
 		

@@ -65,10 +65,10 @@ public class UserProfileManager : MonoBehaviour {
 		// An analytics failure is logged and swallowed so the toast and saved event still follow.
 		try
 		{
-			Dictionary<string, string> articleParams = new Dictionary<string,string>();
-			articleParams.Add("DeviceID",SystemInfo.deviceUniqueIdentifier);
-			articleParams.Add("EmailID",UserProfileData.Instance.emailID);
-			FlurryAgent.Instance.logEvent("Download_Button_Successful_Taps",articleParams);
+			Dictionary<string, string> flurryDict = new Dictionary<string,string>();
+			flurryDict.Add("DeviceID",SystemInfo.deviceUniqueIdentifier);
+			flurryDict.Add("EmailID",UserProfileData.Instance.emailID);
+			FlurryAgent.Instance.logEvent("Download_Button_Successful_Taps",flurryDict);
 		}catch(Exception e)
 		{
 			Debug.LogError(e.StackTrace.ToString());
